@@ -1,0 +1,39 @@
+using System;
+using UnityEngine;
+
+namespace Elvavel
+{	
+	[AddComponentMenu("Scripts/Elvavel/Actions/Action_MoveUp")]
+	public class Action_MoveUp : Action
+	{		
+		/// <summary>
+		/// Movement skips the base check, so moves ignore mana and cooldown.
+		/// </summary>
+		public override bool CanPerform(object info = null)
+		{
+			// check if next location is empty
+			Vector2 dest = owner.GetPosition() + Vector2.up;
+			
+			if (Framework.map.IsNodeWalkable((int) dest.x, (int) dest.y))
+			{
+				return true;
+			}
+			
+			return false;
+		}
+		
+		public override void Perform(object info = null)
+		{
+			base.Perform(info);			
+			Framework.map.MoveActorRelative(owner, 0, 1);
+		}
+		
+		/// <summary>
+		/// Cost scales inversely with movement speed: turnCost 1 at speed 100 gives 1000.
+		/// </summary>
+		public override int GetEnergyCost()
+		{
+			return (int) (1000f * turnCost / (owner.GetTotalStatistics().movementSpeed.Current / 100f));
+		}
+	}
+}

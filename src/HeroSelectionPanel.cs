@@ -1,0 +1,11 @@
+using UnityEngine;
+using DG.Tweening;
+using UnityEngine.UI;
+
+/// <summary>
+/// Empty panel component with no members of its own.
+/// </summary>
+public class HeroSelectionPanel : MonoBehaviour
+{
+
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Shop entry for one rune type.
+/// </summary>
+public class RuneShopItem : MonoBehaviour
+{
+    public Text runeNameText;
+    public Text runeShortNameText;
+    public Text runeRankText;
+    public Text runeDetailText;
+
+    public Text priceText;
+
+    public Image runeImage;
+
+    public Button buyButton;
+
+    private RunePrefab runePrefab;
+    private RuneShopItemInterface callback;
+
+    public interface RuneShopItemInterface {
+        void onBuyRune();
+    }
+    
+
+    public void Init(RunePrefab runePrefab, RuneShopItemInterface callback) {
+    }
+
+    public void UpdateBuyButton() {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// No members yet.
+/// </summary>
+public class UnitGenerator 
+{
+}
