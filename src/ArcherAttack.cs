@@ -73,7 +73,7 @@ public class ArcherAttack : ProjectileAttack
 
     private DamageValue GetAttackDamage(int distance, float missingHealth)
     {
-        Debug.Log("attackCount: " + ayo);
+        Debug.Log("attackCount: " + attackCount);
         Archer mage = (Archer)caster;
 
         int damage = caster.currentStats.GetRandomAttack();
@@ -81,10 +81,10 @@ public class ArcherAttack : ProjectileAttack
         // of 2.7 at distance 3 adds 6.
         damage += (int)mage.GetDistanceBonusDamage(mage.GetSkillLevel()) * distance;
 
-        // When ayo reaches 4, the bonus is added and the count is reset.
-        if (ayo >= 4)
+        // When attackCount reaches 4, the bonus is added and the count is reset.
+        if (attackCount >= 4)
         {
-            ayo = 0;
+            attackCount = 0;
 
             // For example, 500 missing health adds 10 damage.
             int missingHealthDamage = (int)(0.02f * missingHealth); //2% MISSING HEALTH

@@ -164,6 +164,8 @@ public class GameManager : MonoBehaviour {
     }
 
     public void LoadUI(GameScreen screen) {
+        screen.mainMenuTopPanel = mainMenuTopPanel;
+
         #region NEW IMPLEMENTATION
         RectTransform screenUI = screen.UI;
         // Sibling index 0 draws the screen beneath every other canvas child, which keeps the fade

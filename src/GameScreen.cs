@@ -9,7 +9,9 @@ public class GameScreen : MonoBehaviour {
     [HideInInspector]
     public RectTransform UI;
 
-    protected MainMenuTopPanel mainMenuTopPanel;
+    // Handed on by GameManager.LoadUI.
+    [HideInInspector]
+    public MainMenuTopPanel mainMenuTopPanel;
 
     /// <summary>
     /// UI is set in Awake, so it is already available when Instantiate returns and LoadUI uses it.

@@ -880,7 +880,7 @@ public class GameplayManager : MonoBehaviour {
 		}
 	}
 
-	public void NextTurn(float delay) {
+	public void NextTurn(float delay = 0f) {
 
 		// Any of these flags halts the turn rotation. GenerateDungeon clears the last two, and
 		// only SetGameOver changes gameOver, so after game over no turn runs until that is set

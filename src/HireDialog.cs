@@ -1,7 +1,5 @@
 using System;
 using DG.Tweening;
-using EazyTools.SoundManager;
-using Evereal.Data;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

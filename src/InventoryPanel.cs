@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using EazyTools.SoundManager;
-using Evereal.Data;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Events;

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Purchasing;
 using GooglePlayGames;
 using GooglePlayGames.BasicApi;
-using Stores;
 
 /// <summary>
 /// Starts store and sign-in setup and opens the party screen once every key in finishLoading is
@@ -91,14 +90,9 @@ public class LoadingScreen : GameScreen, PurchaseManager.QueryPurchaseListener
 		this.FinishInitialization(IN_APP_INITIALZATION);
     }
 
-	/// <summary>
-	/// The party screen is started here and can start again from FinishInitialization if sign-in
-	/// has already finished.
-	/// </summary>
 	public void OnFailure()
 	{
 		Debug.Log("Fail");
-		GameManager.Instance.StartPartyScreen();
 		this.FinishInitialization(IN_APP_INITIALZATION);
 	}
 

@@ -1,5 +1,4 @@
 using DG.Tweening;
-using EazyTools.SoundManager;
 using UnityEngine;
 using UnityEngine.UI;
 

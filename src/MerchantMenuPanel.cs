@@ -1,6 +1,4 @@
 using DG.Tweening;
-using EazyTools.SoundManager;
-using Evereal.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

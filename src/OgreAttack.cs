@@ -19,13 +19,13 @@ public class OgreAttack : Attack
     {
         base.AttackTarget(targets);
 
-        // ayo counts normal hits since the last stun. With maxAttackCount 3, three normal hits are
-        // followed by one stun, and then the count starts again from 0.
-        if (ayo >= maxAttackCount)
+        // attackCount is raised by Attack.AttackTarget and again by each normal hit, and a stun resets
+        // it to 0. With maxAttackCount 3, normal hits and stuns then take turns.
+        if (attackCount >= maxAttackCount)
         {
             performStunAttack();
         }
-        else if (ayo < maxAttackCount)
+        else if (attackCount < maxAttackCount)
         {
             performNormalAttack();
         }
@@ -37,7 +37,7 @@ public class OgreAttack : Attack
 
     private void performNormalAttack()
     {
-        ayo++;
+        attackCount++;
 
         attacking = true;
 
@@ -86,8 +86,8 @@ public class OgreAttack : Attack
 
     private void performStunAttack()
     {
-        // The count resets here, so the next three turns are normal attacks again.
-        ayo = 0;
+        // The count resets here, so the next turn is a normal attack again.
+        attackCount = 0;
         moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
         Unit target = PickTarget(GameplayManager.Instance.heroes.Cast<Unit>().ToList());
 

@@ -1,5 +1,5 @@
 using Elvavel;
-using Elvavel.Framework;
+using static Elvavel.Framework;
 using System;
 using UnityEngine;
 using Attribute = Elvavel.Attribute;

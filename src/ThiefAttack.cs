@@ -65,8 +65,8 @@ public class ThiefAttack : Attack
 
     private void CastDoubleAttack()
     {
-        // Resets the member ayo before the double-attack sequence begins.
-        ayo = 0;
+        // Resets the member attackCount before the double-attack sequence begins.
+        attackCount = 0;
         Vector3 startMovePosition = caster.transform.position;
         RotateCasterToTarget(caster, previousTarget);
         var sequence = DOTween.Sequence();

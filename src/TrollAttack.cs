@@ -5,7 +5,8 @@ using System.Linq;
 using UnityEngine;
 
 /// <summary>
-/// Troll attack: plain melee charges, with a stomp that hits every living hero once ayo reaches 5.
+/// Troll attack: plain melee charges, with a stomp that hits every living hero once attackCount
+/// reaches 5.
 /// </summary>
 public class TrollAttack : Attack
 {
@@ -15,18 +16,18 @@ public class TrollAttack : Attack
     {
         base.AttackTarget(targets);
 
-        if (ayo >= maxAttackCount)
+        if (attackCount >= maxAttackCount)
         {
             performStomAttack();
         }
-        else if (ayo < maxAttackCount)
+        else if (attackCount < maxAttackCount)
         {
             performNormalAttack();
         }
     }
 
     /// <summary>
-    /// ayo is not changed here, so the stomp depends on code elsewhere raising it.
+    /// attackCount is not changed here; Attack.AttackTarget raises it before each attack.
     /// </summary>
     private void performNormalAttack()
     {
@@ -71,8 +72,8 @@ public class TrollAttack : Attack
 
     private void performStomAttack()
     {
-        // Resetting ayo starts the count to the next stomp from zero.
-        ayo = 0;
+        // Resetting attackCount starts the count to the next stomp from zero.
+        attackCount = 0;
 
         moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
 

@@ -9,7 +9,7 @@ namespace Elvavel
 		public override bool CanPerform(object info = null)
 		{
 			// make sure we have one item to pick up
-			Node currentNode = Framework.map.GetNodeAt((int) owner.GetPosition().x, (int) owner.GetPosition().y);
+			MapNode currentNode = Framework.map.GetNodeAt((int) owner.GetPosition().x, (int) owner.GetPosition().y);
 			
 			if (currentNode.GetItemCount() == 0)
 			{
@@ -27,9 +27,9 @@ namespace Elvavel
 			Item item = Framework.PickUpItem(owner, (int) owner.GetPosition().x, (int) owner.GetPosition().y);
 			ELVAVEL_UI.instance.messageBox.AddEntry("Picked up item: " + item.Name + "!");
 			
-			// Items set to Use or Equip are applied at once on pickup; None leaves them in the
+			// Items set to Use or Equip are applied at once on pickup; Normal leaves them in the
 			// inventory.
-			if (item.behaviourOnPickUp == Item.BehaviourOnPickUp.None)
+			if (item.behaviourOnPickUp == Item.BehaviourOnPickUp.Normal)
 			{
 				return;
 			}

@@ -11,7 +11,7 @@ namespace Elvavel
         {
 			Vector2 destination = (Vector2) info;
 			// The target must be one of the tiles around the caster within range.
-			List<Vector2> targetLocs = Framework.GetPointsAround(owner.GetPosition(), range, true, true);
+			List<Vector2> targetLocs = Framework.GetPointsAround(owner.GetPosition(), range, true, true, false);
 			
 			if (targetLocs.Contains(destination))
 			{

@@ -13,7 +13,7 @@ namespace Elvavel {
 				return from;
 			}
 
-			if (Framework.instance.turnStyle == TurnStyle.STATIC) {
+			if (Framework.instance.turnStyle == Framework.TurnStyle.Immediate) {
 				return to;
 			}
 
@@ -92,6 +92,25 @@ namespace Elvavel {
 
 		public static int ManhattanDistance(int ax, int ay, int bx, int by) {
 			return Mathf.Abs (ax - bx) + Mathf.Abs (ay - by);
+		}
+
+		public static bool MousePosition(ref Vector2 position) {
+			return MousePosition (ref position, Framework.map.width, Framework.map.height);
+		}
+
+		/// <summary>
+		/// Puts the tile under the mouse into position and returns whether it lies on the map.
+		/// Tiles are one unit wide and centred on whole coordinates, with tile (0, 0) at the origin.
+		/// </summary>
+		public static bool MousePosition(ref Vector2 position, int mapWidth, int mapHeight) {
+			// The depth is the camera's distance to the tiles' plane z = 0; a perspective camera
+			// needs it and an orthographic one ignores it.
+			Vector3 mouse = Input.mousePosition;
+			mouse.z = -Framework.mainCamera.transform.position.z;
+			Vector3 world = Framework.mainCamera.ScreenToWorldPoint (mouse);
+
+			position = new Vector2 (Mathf.Round (world.x), Mathf.Round (world.y));
+			return position.x >= 0 && position.y >= 0 && position.x < mapWidth && position.y < mapHeight;
 		}
 			
 				

@@ -18,7 +18,7 @@ namespace Gamelogic.Grids.Examples
 		private RectPoint start;
 		private RectPoint goal;
 
-		private RectGrid<WalkableCell> walkableGrid;
+		private IGrid<WalkableCell, RectPoint> walkableGrid;
 
 		#region GridBehaviourImplementation
 		public override void InitGrid()

@@ -1,0 +1,128 @@
+// Stand-in for Google Play Games (GooglePlayGames.PlayGamesPlatform): sign-in as a local player on a later frame, and the saved-game client.
+using System;
+using System.Collections.Generic;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        /// <summary>Test/host setting: sign-in fails. The environment setting GAME_SIGNIN_FAIL=1 does the same.</summary>
+        public static bool FailSignInForTest;
+
+        public static bool DebugLogEnabled { get; set; }
+
+        private static PlayGamesPlatform instance;
+        private static bool hooked;
+        private static readonly List<Action> waiting = new List<Action>();
+        private static readonly List<Action> due = new List<Action>();
+
+        private readonly LocalUser user = new LocalUser();
+        private readonly SavedGameClient savedGame = new SavedGameClient();
+
+        public static PlayGamesPlatform Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    Hook();
+                    instance = new PlayGamesPlatform();
+                }
+                return instance;
+            }
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            Hook();
+            instance = new PlayGamesPlatform();
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            Social.Active = Instance;
+            return Instance;
+        }
+
+        public ILocalUser localUser
+        {
+            get { return user; }
+        }
+
+        public ISavedGameClient SavedGame
+        {
+            get { return savedGame; }
+        }
+
+        public void Authenticate(Action<bool> callback, bool silent)
+        {
+            Later(() =>
+            {
+                bool success = !FailSignInForTest && Environment.GetEnvironmentVariable("GAME_SIGNIN_FAIL") != "1";
+                user.authenticated = success;
+                Engine.Log("play games: sign-in " + (success ? "succeeded as a local player" : "failed"));
+                callback(success);
+            });
+        }
+
+        /// <summary>Runs the action on a later frame: queued now, due at the next frame's end, run at the end of the frame after.</summary>
+        internal static void Later(Action action)
+        {
+            Hook();
+            waiting.Add(action);
+        }
+
+        private static void Hook()
+        {
+            if (hooked)
+            {
+                return;
+            }
+            hooked = true;
+            Engine.Updated += OnUpdated;
+            Engine.Resetting += OnResetting;
+        }
+
+        private static void OnUpdated()
+        {
+            Action[] run = due.ToArray();
+            due.Clear();
+            due.AddRange(waiting);
+            waiting.Clear();
+            foreach (Action action in run)
+            {
+                // Each answer is its own callback: one that throws does not stop the others.
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        private static void OnResetting()
+        {
+            Engine.Updated -= OnUpdated;
+            Engine.Resetting -= OnResetting;
+            hooked = false;
+            waiting.Clear();
+            due.Clear();
+            instance = null;
+            Social.Active = null;
+            FailSignInForTest = false;
+            DebugLogEnabled = false;
+        }
+
+        private class LocalUser : ILocalUser
+        {
+            public bool authenticated { get; set; }
+        }
+    }
+}

@@ -1,0 +1,237 @@
+// Stand-in for Heyzap ads (Heyzap.HeyzapAds): start, the record of every ad call, and the listener answers on a later frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Heyzap
+{
+    public static class HeyzapAds
+    {
+        public const int FLAG_NO_OPTIONS = 0;
+
+        /// <summary>Every Show, ShowWithOptions and Hide (and the test suite), in order, e.g. "HZBannerAd.ShowWithOptions bottom".</summary>
+        public static readonly List<string> Calls = new List<string>();
+
+        internal static bool started;
+        private static bool hooked;
+        private static readonly List<Action> waiting = new List<Action>();
+        private static readonly List<Action> due = new List<Action>();
+
+        public static void Start(string publisherKey, int options)
+        {
+            Hook();
+            started = true;
+            Engine.Log("heyzap: start");
+        }
+
+        public static void ShowMediationTestSuite()
+        {
+            Record("HeyzapAds.ShowMediationTestSuite");
+        }
+
+        internal static void Record(string call)
+        {
+            Hook();
+            Calls.Add(call);
+            Engine.Log("heyzap: " + call);
+        }
+
+        /// <summary>Runs the action on a later frame: queued now, due at the next frame's end, run at the end of the frame after.</summary>
+        internal static void Later(Action action)
+        {
+            Hook();
+            waiting.Add(action);
+        }
+
+        private static void Hook()
+        {
+            if (hooked)
+            {
+                return;
+            }
+            hooked = true;
+            Engine.Updated += OnUpdated;
+            Engine.Resetting += OnResetting;
+        }
+
+        private static void OnUpdated()
+        {
+            Action[] run = due.ToArray();
+            due.Clear();
+            due.AddRange(waiting);
+            waiting.Clear();
+            foreach (Action action in run)
+            {
+                // Each answer is its own callback: one that throws does not stop the others.
+                try
+                {
+                    action();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        private static void OnResetting()
+        {
+            Engine.Updated -= OnUpdated;
+            Engine.Resetting -= OnResetting;
+            hooked = false;
+            waiting.Clear();
+            due.Clear();
+            Calls.Clear();
+            started = false;
+            HZBannerAd.listener = null;
+            HZInterstitialAd.listener = null;
+            HZIncentivizedAd.listener = null;
+            HZIncentivizedAd.fetched = false;
+            HZIncentivizedAd.FailForTest = false;
+        }
+    }
+
+    public class HZBannerShowOptions
+    {
+        public const string POSITION_BOTTOM = "bottom";
+
+        public string Position;
+    }
+
+    public static class HZBannerAd
+    {
+        public delegate void AdDisplayListener(string state, string tag);
+
+        internal static AdDisplayListener listener;
+
+        public static void SetDisplayListener(AdDisplayListener listener)
+        {
+            HZBannerAd.listener = listener;
+        }
+
+        public static void ShowWithOptions(HZBannerShowOptions showOptions)
+        {
+            HeyzapAds.Record("HZBannerAd.ShowWithOptions " + showOptions.Position);
+            HeyzapAds.Later(() => Tell(HeyzapAds.started ? "loaded" : "failed"));
+        }
+
+        public static void Hide()
+        {
+            HeyzapAds.Record("HZBannerAd.Hide");
+        }
+
+        // The listener set when the answer comes is the one told, as a listener swapped meanwhile would be.
+        private static void Tell(string state)
+        {
+            if (listener != null)
+            {
+                listener(state, string.Empty);
+            }
+        }
+    }
+
+    public static class HZInterstitialAd
+    {
+        public delegate void AdDisplayListener(string state, string tag);
+
+        internal static AdDisplayListener listener;
+
+        public static void SetDisplayListener(AdDisplayListener listener)
+        {
+            HZInterstitialAd.listener = listener;
+        }
+
+        public static bool IsAvailable()
+        {
+            return HeyzapAds.started;
+        }
+
+        public static void Show()
+        {
+            HeyzapAds.Record("HZInterstitialAd.Show");
+            if (!IsAvailable())
+            {
+                HeyzapAds.Later(() => Tell("failed"));
+                return;
+            }
+            HeyzapAds.Later(() =>
+            {
+                Tell("show");
+                HeyzapAds.Later(() => Tell("hide"));
+            });
+        }
+
+        private static void Tell(string state)
+        {
+            if (listener != null)
+            {
+                listener(state, string.Empty);
+            }
+        }
+    }
+
+    public static class HZIncentivizedAd
+    {
+        public delegate void AdDisplayListener(string state, string tag);
+
+        /// <summary>Test setting: a rewarded video that is shown is not watched to the end ("incentivized_result_incomplete").</summary>
+        public static bool FailForTest;
+
+        internal static AdDisplayListener listener;
+        internal static bool fetched;
+
+        public static void SetDisplayListener(AdDisplayListener listener)
+        {
+            HZIncentivizedAd.listener = listener;
+        }
+
+        public static void Fetch()
+        {
+            HeyzapAds.Later(() =>
+            {
+                if (HeyzapAds.started)
+                {
+                    fetched = true;
+                    Tell("available");
+                }
+                else
+                {
+                    Tell("fetch_failed");
+                }
+            });
+        }
+
+        public static bool IsAvailable()
+        {
+            return fetched;
+        }
+
+        public static void Show()
+        {
+            HeyzapAds.Record("HZIncentivizedAd.Show");
+            if (!IsAvailable())
+            {
+                HeyzapAds.Later(() => Tell("failed"));
+                return;
+            }
+            bool complete = !FailForTest;
+            HeyzapAds.Later(() =>
+            {
+                Tell("show");
+                HeyzapAds.Later(() =>
+                {
+                    Tell(complete ? "incentivized_result_complete" : "incentivized_result_incomplete");
+                    Tell("hide");
+                });
+            });
+        }
+
+        private static void Tell(string state)
+        {
+            if (listener != null)
+            {
+                listener(state, string.Empty);
+            }
+        }
+    }
+}

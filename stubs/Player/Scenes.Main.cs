@@ -1,0 +1,132 @@
+// Stand-in for the game's Main scene: its root objects (the game manager with its canvas and prefabs, the data,
+// sound, music, store, ads, sign-in, resource, aura and rune managers, an EventSystem and the main camera). Each root
+// is made inactive, given what no default gives (prefabs and data from src/Resources), blank-filled for the rest of
+// the layout and art (Engine.Fill), then woken, so Awake runs after its fields are set, as in a loaded scene.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static partial class Scenes {
+	static readonly string[] HeroClasses = { "Knight", "Thief", "Priest", "Archer", "Wizard", "Barbarian", "Druid", "Paladin", "Templar", "Necromancer" };
+
+	public static void BuildMain() {
+		Root("Main Camera", go => {
+			go.tag = "MainCamera";
+			go.transform.position = new Vector3(0f, 0f, -10f);
+			Camera camera = go.AddComponent<Camera>();
+			camera.orthographic = true;
+			camera.orthographicSize = 9f;	// the 10 x 14 cells of the castle and the dungeon in view
+		});
+		Root("EventSystem", go => go.AddComponent<EventSystem>());
+
+		Root("GameManager", go => {
+			GameManager game = go.AddComponent<GameManager>();
+			game.canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+			game.canvas.SetParent(go.transform);
+			game.fadeBackground = new GameObject("Fade").AddComponent<Image>();
+			game.fadeBackground.transform.SetParent(game.canvas);
+			game.loadingScreenPrefab = Load<LoadingScreen>("Screens/LoadingScreen");
+			game.tutorialLoadingScreenPrefab = Load<TutorialLoadingScreen>("Screens/TutorialLoadingScreen");
+			game.partyScreenPrefab = Load<PartyScreen>("Screens/PartyScreen");
+			game.mainMenuScreenPrefab = Load<MainMenuScreen>("Screens/MainMenuScreen");
+			game.savedSlotScreenPrefab = Load<SavedSlotScreen>("Screens/SavedSlotScreen");
+			game.heroCreationScreenPrefab = Load<HeroCreationScreen>("Screens/HeroCreationScreen");
+			game.prepareHeroScreenPrefab = Load<PrepareHeroScreen>("Screens/PrepareHeroScreen");
+			game.heroSelectionScreenPrefab = Load<HeroSelectionScreen>("Screens/HeroSelectionScreen");
+			game.gameplayScreenPrefab = Load<GameplayScreen>("Screens/GameplayScreen");
+			game.gameplayManagerPrefab = Load<GameplayManager>("Gameplay/GameplayManager");
+			game.castlePrefab = Load<CastleBuilder>("Castle/Castle");
+			// the hero sprite lists: blank frames
+			game.knightSprites = Sprites(); game.thiefSprites = Sprites(); game.priestSprites = Sprites();
+			game.archerSprites = Sprites(); game.wizardSprites = Sprites(); game.barbarianSprites = Sprites();
+			game.druidSprites = Sprites(); game.bardSprites = Sprites(); game.paladinSprites = Sprites();
+			game.templarSprites = Sprites(); game.necromancerSprites = Sprites();
+		});
+
+		Root("GameDataManager", go => {
+			GameDataManager data = go.AddComponent<GameDataManager>();
+			// the database's objects are data only: an inactive child (GameDataManager.Init initialises it)
+			data.equipmentDatabase = Object.Instantiate(Load<EquipmentDatabase>("Equipment/EquipmentDatabase"), go.transform);
+			data.equipmentDatabase.name = "EquipmentDatabase";
+			data.equipmentDatabase.gameObject.SetActive(false);
+			data.conversationLists = LoadAll<ConversationList>("Conversations/", "MerchantMeetsKnight", "FirstFight", "UpgradeHero",
+				"CollectMinGoldForUnlockPartyUpgrade", "IntroducePartyUpgrade", "UnlockHero");
+			data.bosses = LoadAll<Boss>("Bosses/", GameContants.GetBossList().ToArray());
+			data.bossEquipments = data.bosses.Select(b => b.GetComponent<BossEquipment>()).ToList();
+			data.dungeonPresets = LoadAll<DungeonPreset>("Dungeons/", "Dungeon0", "Dungeon1", "Dungeon2", "Dungeon3", "Dungeon4");
+			data.heroSkillUpgradeLists = LoadAll<HeroSkillUpgradeList>("HeroSkills/", HeroClasses);
+		});
+
+		JObject audio = JObject.Parse(((TextAsset) Resources.Load("Audio/audio_names")).text);
+		Root("SoundManager", go => {
+			SoundManager sound = go.AddComponent<SoundManager>();
+			sound.soundNames = new List<string>();
+			sound.sounds = audio["sounds"].Select(n => Clip((string) n)).ToArray();
+		});
+		Root("MusicManager", go => {
+			MusicManager music = go.AddComponent<MusicManager>();
+			music.trackNames = audio["music"].Select(n => (string) n).ToList();
+			music.tracks = music.trackNames.Select(Clip).ToList();
+		});
+
+		Root("PurchaseManager", go => go.AddComponent<PurchaseManager>());
+		Root("MonetizationManager", go => go.AddComponent<MonetizationManager>());
+		Root("GooglePlayGameManager", go => go.AddComponent<GooglePlayGameManager>());
+
+		Root("GameResourceManager", go => {
+			GameResourceManager resources = go.AddComponent<GameResourceManager>();
+			resources.heroPrefabs = HeroClasses.Select(c => {
+				GameResource resource = new GameObject(c).AddComponent<GameResource>();
+				resource.transform.SetParent(go.transform);
+				resource.key = c.ToUpperInvariant();
+				resource.prefab = Resources.Load<GameObject>("Heroes/" + c);
+				return resource;
+			}).ToList();
+			resources.runePrefabs = new List<GameResource>();
+		});
+
+		Root("AuraManager", go => {
+			AuraManager aura = go.AddComponent<AuraManager>();
+			// one aura for every unit key CreateAura is given: the hero classes and the druid's protector
+			GameObject auraPrefab = Resources.Load<GameObject>("Auras/UniverseAura");
+			ObjectDictionary auras = new ObjectDictionary();
+			auras.values = HeroClasses.Select(c => c.ToUpperInvariant()).Append(GameContants.HeroClass.DruidProtector.Value)
+				.Select(k => new ObjectKvp(k, auraPrefab)).ToList();
+			typeof(AuraManager).GetField("universeAura", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(aura, auras);
+		});
+
+		Root("RunePrefabManager", go => {
+			go.AddComponent<RunePrefabManager>().runePrefabs =
+				LoadAll<RunePrefab>("Runes/", "DMG", "HP", "CRIT", "CRIT_DMG", "EVA", "EXP", "GOLD", "HP_REG", "DMG_RED");
+		});
+	}
+
+	// A root as a scene holds it: made inactive, set up, blank-filled, then woken.
+	static void Root(string name, System.Action<GameObject> setUp) {
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		setUp(go);
+		Engine.Fill(go);
+		go.SetActive(true);
+	}
+
+	static T Load<T>(string path) where T : Component {
+		return Resources.Load<GameObject>(path).GetComponent<T>();
+	}
+
+	static List<T> LoadAll<T>(string folder, params string[] names) where T : Component {
+		return names.Select(n => Load<T>(folder + n)).ToList();
+	}
+
+	static List<Sprite> Sprites() {
+		return new List<Sprite> { new Sprite() };
+	}
+
+	static AudioClip Clip(string name) {
+		return new AudioClip { name = name };
+	}
+}
