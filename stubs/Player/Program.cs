@@ -53,8 +53,9 @@ public static class Player {
 					Engine.Frame();
 					break;
 				case "click":
-					Button button = FindActive(words[1]).GetComponent<Button>();
-					button.onClick.Invoke();
+					if (!FindActive(words[1]).GetComponent<Button>().Press()) {
+						output.WriteLine("not clickable: " + words[1]);
+					}
 					Engine.Frame();
 					break;
 				case "key":
@@ -129,7 +130,7 @@ public static class Player {
 		int dot = target.LastIndexOf('.');
 		string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
 		MonoBehaviour instance = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
-			.FirstOrDefault(c => c.GetType().Name == typeName && c.isActiveAndEnabled);
+			.FirstOrDefault(c => c.GetType().Name == typeName && c.enabled && c.gameObject.activeInHierarchy);
 		if (instance == null) {
 			throw new ArgumentException("no active " + typeName);
 		}
@@ -178,12 +179,23 @@ public static class Player {
 			text.Append(" \"").Append(mesh.text.Replace("\n", "\\n")).Append('"');
 		}
 		SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();
-		if (sprite != null && sprite.color != Color.white) {
+		if (sprite != null && !sprite.color.Equals(Color.white)) {
 			text.Append(" color=").Append(sprite.color);
 		}
 		text.Append('\n');
+		// Long runs of bare leaves (grid cells, sound channels) are counted, not listed.
+		int bare = 0;
 		for (int i = 0; i < t.childCount; i++) {
-			ShowObject(t.GetChild(i), depth + 1, text);
+			Transform child = t.GetChild(i);
+			if (t.childCount > 8 && child.childCount == 0 && child.GetComponent<Text>() == null && child.GetComponent<TextMesh>() == null
+				&& (child.GetComponent<SpriteRenderer>() == null || child.GetComponent<SpriteRenderer>().color.Equals(Color.white))) {
+				bare += child.gameObject.activeSelf ? 1 : 0;
+				continue;
+			}
+			ShowObject(child, depth + 1, text);
+		}
+		if (bare > 0) {
+			text.Append(' ', depth * 2 + 2).Append("(").Append(bare).Append(" more)\n");
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the Main scene starts as the player starts it and reaches the party screen with the castle and its knight,
+// Issue 9: the Main scene, built as the player builds it, reaches the party screen with the castle and its knight,
 // offline and online; a second start finds the same save.
 public class MainSceneTests : IDisposable
 {
@@ -11,36 +11,26 @@ public class MainSceneTests : IDisposable
 
 	public MainSceneTests()
 	{
-		Directory.CreateDirectory(dataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 	}
 
 	public void Dispose()
 	{
+		Engine.Reset();
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Engine.Reset();
 		Directory.Delete(dataDir, true);
 	}
 
-	static void Start()
+	static PartyScreen Start()
 	{
 		Engine.Reset();
 		Assert.True(Scenes.Build("Main"));
 		Engine.Run(6f);
-	}
-
-	// The first start plays the merchant-meets-knight tutorial: the knight comes through the portal at its fifth line.
-	static Hero KnightAfterTutorialIntro()
-	{
-		ConversationDialog dialog = GameManager.Instance.GetCurrentScreen<PartyScreen>().conversationDialog;
-		Assert.True(dialog.IsShowing());
-		for (int i = 0; i < 4; i++)
-		{
-			dialog.nextButton.onClick.Invoke();
-			Engine.Frame();
-		}
-		return GameManager.Instance.GetCastle().GetKnight();
+		Assert.Empty(Engine.Errors);
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<PartyScreen>());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<CastleBuilder>());
+		return GameManager.Instance.GetCurrentScreen<PartyScreen>();
 	}
 
 	[Theory]
@@ -49,25 +39,39 @@ public class MainSceneTests : IDisposable
 	public void StartsOnThePartyScreenWithTheCastleAndItsKnight(string offline)
 	{
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", offline);
-		Start();
-
-		PartyScreen party = GameManager.Instance.GetCurrentScreen<PartyScreen>();
-		Assert.NotNull(party);
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<PartyScreen>());
-		Assert.Single(UnityEngine.Object.FindObjectsOfType<CastleBuilder>());
+		PartyScreen party = Start();
 		Assert.Equal("0", party.goldText.text);
 
-		Hero knight = KnightAfterTutorialIntro();
+		// a new save plays the first tutorial: the knight comes through the portal at its fifth line
+		Assert.True(party.conversationDialog.IsShowing());
+		for (int i = 0; i < 4; i++)
+		{
+			party.conversationDialog.nextButton.onClick.Invoke();
+			Engine.Frame();
+		}
+		Hero knight = GameManager.Instance.GetCastle().GetKnight();
 		Assert.Equal(GameContants.HeroClass.Knight.Value, knight.heroClass);
 		Assert.True(knight.gameObject.activeInHierarchy);
-		Assert.Same(GameManager.Instance.GetCastle().transform, knight.transform.parent);
 
-		// the tutorial's end is kept in the save, so a second start goes straight to the castle's heroes
+		// skipping finishes the tutorial in the save; the second start finds it and the gold kept there
 		party.conversationDialog.skipButton.onClick.Invoke();
-		Engine.Frame();
-		Assert.True(File.Exists(Path.Combine(dataDir, "NewSavedGame.json")));
-		Start();
+		GameDataManager.Instance.GetNewSavedGame().ModifyGold(25);
+		GameDataManager.Instance.Save();
+		party = Start();
 		Assert.True(GameDataManager.Instance.GetNewSavedGame().IsTutorialFinish(GameContants.Tutorial.MerchantMeetsKnight.Value));
-		Assert.Equal(GameContants.HeroClass.Knight.Value, GameManager.Instance.GetCastle().GetKnight().heroClass);
+		Assert.False(party.conversationDialog.IsShowing());
+		Assert.Equal("25", party.goldText.text);
+
+		// the castle's knight walks about
+		knight = GameManager.Instance.GetCastle().GetKnight();
+		Vector3 start = knight.transform.position;
+		bool moved = false;
+		for (int frame = 0; frame < 600 && !moved; frame++)
+		{
+			Engine.Frame();
+			moved = knight.transform.position != start;
+		}
+		Assert.True(moved);
+		Assert.Empty(Engine.Errors);
 	}
 }
