@@ -53,12 +53,13 @@ public static partial class Scenes {
 			data.equipmentDatabase = Object.Instantiate(Load<EquipmentDatabase>("Equipment/EquipmentDatabase"), go.transform);
 			data.equipmentDatabase.name = "EquipmentDatabase";
 			data.equipmentDatabase.gameObject.SetActive(false);
-			data.conversationLists = LoadAll<ConversationList>("Conversations/", "MerchantMeetsKnight", "FirstFight", "UpgradeHero",
+			data.conversationLists = LoadList<ConversationList>("Conversations/", "MerchantMeetsKnight", "FirstFight", "UpgradeHero",
 				"CollectMinGoldForUnlockPartyUpgrade", "IntroducePartyUpgrade", "UnlockHero");
-			data.bosses = LoadAll<Boss>("Bosses/", GameContants.GetBossList().ToArray());
-			data.bossEquipments = data.bosses.Select(b => b.GetComponent<BossEquipment>()).ToList();
-			data.dungeonPresets = LoadAll<DungeonPreset>("Dungeons/", "Dungeon0", "Dungeon1", "Dungeon2", "Dungeon3", "Dungeon4");
-			data.heroSkillUpgradeLists = LoadAll<HeroSkillUpgradeList>("HeroSkills/", HeroClasses);
+			data.bosses = Resources.LoadAll<Boss>("Bosses").ToList();
+			// each boss prefab holds its artifacts' BossEquipment
+			data.bossEquipments = GameContants.GetBossList().Select(k => data.bosses.Find(b => b.bossKey == k).GetComponent<BossEquipment>()).ToList();
+			data.dungeonPresets = LoadList<DungeonPreset>("Dungeons/", "Dungeon0", "Dungeon1", "Dungeon2", "Dungeon3", "Dungeon4");
+			data.heroSkillUpgradeLists = LoadList<HeroSkillUpgradeList>("HeroSkills/", HeroClasses);
 		});
 
 		JObject audio = JObject.Parse(((TextAsset) Resources.Load("Audio/audio_names")).text);
@@ -100,8 +101,7 @@ public static partial class Scenes {
 		});
 
 		Root("RunePrefabManager", go => {
-			go.AddComponent<RunePrefabManager>().runePrefabs =
-				LoadAll<RunePrefab>("Runes/", "DMG", "HP", "CRIT", "CRIT_DMG", "EVA", "EXP", "GOLD", "HP_REG", "DMG_RED");
+			go.AddComponent<RunePrefabManager>().runePrefabs = Resources.LoadAll<RunePrefab>("Runes").ToList();
 		});
 	}
 
@@ -118,7 +118,7 @@ public static partial class Scenes {
 		return Resources.Load<GameObject>(path).GetComponent<T>();
 	}
 
-	static List<T> LoadAll<T>(string folder, params string[] names) where T : Component {
+	static List<T> LoadList<T>(string folder, params string[] names) where T : Component {
 		return names.Select(n => Load<T>(folder + n)).ToList();
 	}
 
