@@ -91,9 +91,9 @@ public class EquipmentShopPanel : MonoBehaviour
         EquipmentList equipmentList = equipmentDatabase.GetWeaponByType(currentSelectedEquipmentKey);   
         List<Equipment> allNormalWeapons = equipmentList.GetAllNormalEquipment();
         bool isRing = currentSelectedEquipmentKey.Equals(GameContants.EquipmentSubType.Ring.Value);
-        // Rings take their rank from the player's current universe; other equipment uses the rank
-        // shown on the chest panel.
-        int rank = isRing? GameDataManager.Instance.GetNewSavedGame().currentUniverse : chestPanel.GetCurrentMysteriousChestRank();
+        // Rings take their rank from the player's current universe minus 1, the tier the chest
+        // panel shows; other equipment uses the rank shown on the chest panel.
+        int rank = isRing? GameDataManager.Instance.GetNewSavedGame().currentUniverse - 1 : chestPanel.GetCurrentMysteriousChestRank();
         SavedInventory.SavedEquipment savedEquipment = 
             isRing? GameDataManager.Instance.GetSavedInventory().InsertRingToInventoryFromMysteriousChest(allNormalWeapons, rank)
                   : GameDataManager.Instance.GetSavedInventory().InsertToInventoryFromMysteriousChest(allNormalWeapons, rank);

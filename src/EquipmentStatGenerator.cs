@@ -54,8 +54,8 @@ public class EquipmentStatGenerator {
         int maxUniverse = GameDataManager.Instance.GetNewSavedGame().currentUniverse;
         float power = 1.45f;
 
-        // Whatever the earlier checks chose, the final if/else overwrites it: 1.575 for ranks 13
-        // to 15 and 1.6 for all other ranks.
+        // The power is set by rank tier: 1.45 below rank 5, 1.5 for 5 to 6, 1.525 for 7 to 9, 1.5
+        // for 10 to 12, 1.575 for 13 to 15 and 1.6 from rank 16.
         if(rank >= 5 && rank < 7){
             power = 1.50f;
         }
@@ -67,7 +67,8 @@ public class EquipmentStatGenerator {
         }
         if(rank >= 13 && rank < 16){
             power = 1.575f;
-        } else {
+        }
+        if(rank >= 16){
             power = 1.6f;
         }
 

@@ -449,11 +449,11 @@ public class GameplayManager : MonoBehaviour {
 
 		// Mini-boss gold is 15 times the floor drop and boss gold is 40 times; the two checks do
 		// not overlap, so they do not multiply together.
-		if (monsterType.Equals (GameContants.MonsterType.MiniMeleeBoss) || monsterType.Equals (GameContants.MonsterType.MiniRangeBoss)) {
+		if (monsterType.Equals (GameContants.MonsterType.MiniMeleeBoss.Value) || monsterType.Equals (GameContants.MonsterType.MiniRangeBoss.Value)) {
 			gold *= 15;
 		} 
 
-		if (monsterType.Equals (GameContants.MonsterType.MeleeBoss) || monsterType.Equals (GameContants.MonsterType.RangeBoss)) {
+		if (monsterType.Equals (GameContants.MonsterType.MeleeBoss.Value) || monsterType.Equals (GameContants.MonsterType.RangeBoss.Value)) {
 			gold *= 40;
 		}
 

@@ -611,16 +611,13 @@ public class NewSavedGame : NewSavedGame.ILearningSkillProcess
         currentLevel += 1;
         currentLevel = (long)Mathf.Clamp(currentLevel, 0f, GameContants.GetMaxUpgradeLevel(type));
         
-        if (partyUpgradeLevels.ContainsKey(type))
-        {
-            partyUpgradeLevels[type] = currentLevel;
+        partyUpgradeLevels[type] = currentLevel;
 
-            if (type.Equals(GameContants.PartyUpgrade.OfflineGoldBonus.Value))
+        if (type.Equals(GameContants.PartyUpgrade.OfflineGoldBonus.Value))
+        {
+            if (currentLevel == 1)
             {
-                if (currentLevel == 1)
-                {
-                    goldFactoryTime = DateTime.Now;
-                }
+                goldFactoryTime = DateTime.Now;
             }
         }
 

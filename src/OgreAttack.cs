@@ -105,7 +105,7 @@ public class OgreAttack : Attack
                 DamageValue originalDamage = caster.currentStats.GetBasicDamage();
                 originalDamage.SetDamage((long)(originalDamage.GetDamage() * 0.15f));
 
-                bool isDead = ApplyDamageToTarget(target, caster.currentStats.GetBasicDamage());
+                bool isDead = ApplyDamageToTarget(target, originalDamage);
                 if (!isDead)
                 {
                     // The stun is applied only to a target that survived the hit, and it assumes

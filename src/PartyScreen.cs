@@ -100,7 +100,7 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 		} else {
 			print ("Application Resume");
 
-			game.UpdateLastPauseTime ();
+			UpdateOfflineGold ();
 		}
 		game.ResetLastPauseTime ();
 	}
@@ -182,11 +182,11 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 		long offlineGold = game.GetOfflineGold ();
 		long offlineMin = game.GetOfflineMin ();
 		if (isDouble) {
-			AnalyticHelper.TrackShowOfflineGold (offlineGold, offlineMin, true);
+			AnalyticHelper.TrackShowOfflineGold (offlineMin, offlineGold, true);
 
 			offlineGold *= 2;
 		} else {
-			AnalyticHelper.TrackShowOfflineGold (offlineGold, offlineMin, false);
+			AnalyticHelper.TrackShowOfflineGold (offlineMin, offlineGold, false);
 		}
 		
 		game.ModifyGold (offlineGold);

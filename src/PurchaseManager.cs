@@ -71,6 +71,11 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
             return productIDDictionary[key];
         }
 
+        public static bool HasProductID(string key)
+        {
+            return productIDDictionary.ContainsKey(key);
+        }
+
         public static string GetKeyOfProductID(string productID)
         {
             foreach (var pair in productIDDictionary)

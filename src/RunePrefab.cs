@@ -9,7 +9,9 @@ public class RunePrefab : MonoBehaviour {
 
     private SavedRune savedRune;
 
-    public void Init(){}
+    public void Init(){
+        savedRune = new SavedRune(GameContants.GetRuneTypeString(runeType), 0);
+    }
 
     /// <summary>
     /// Adds a unit suffix by rune type: percent for crit, crit damage and evasion, per turn for

@@ -26,6 +26,13 @@ public class RuneShopItem : MonoBehaviour
     
 
     public void Init(RunePrefab runePrefab, RuneShopItemInterface callback) {
+        this.runePrefab = runePrefab;
+        this.callback = callback;
+
+        runeImage.sprite = runePrefab.icon;
+        runeNameText.text = runePrefab.fullName;
+        runeShortNameText.text = runePrefab.shortName;
+        runeDetailText.text = runePrefab.description + "\n" + runePrefab.GetValue();
     }
 
     public void UpdateBuyButton() {

@@ -70,14 +70,19 @@ public class SettingPanel : MonoBehaviour, GooglePlayGameManager.LoadSaveGameLis
         UpdateSound();
     }
 
-    public void ClickRate() { }
+    public void ClickRate() {
+        GameManager.Instance.GetCurrentScreen<PartyScreen>().ShowRatePanel();
+        AnalyticHelper.TrackClickRateFromSetting();
+    }
 
     public void ClickShare() {
         MobileHelper.ShareGame();
         AnalyticHelper.TrackClickShareFromSetting();
     }
 
-    public void ClickAbout() { }
+    public void ClickAbout() {
+        GameManager.Instance.GetCurrentScreen<PartyScreen>().ShowCreditPanel();
+    }
 
     public void ClickContact() {
         MobileHelper.SendEmail();

@@ -99,7 +99,7 @@ public class ShopInventoryPanel : MonoBehaviour {
         // Page p covers inventory indices 16*p to 16*p+15; slots past the end of the inventory are
         // hidden.
         var startIndex = 16 * currentPage;
-        for (int i = 0; i != slotIcons.Capacity; i++) {
+        for (int i = 0; i != slotIcons.Count; i++) {
             var inventoryIndex = i + startIndex;
             if (inventoryIndex < inventory.Count) {
                 var savedEquipment = inventory[inventoryIndex];

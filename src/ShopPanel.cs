@@ -146,7 +146,7 @@ public class ShopPanel : MonoBehaviour {
 
     public void UpdateSlot() {
         var startIndex = 16 * currentPage;
-        for (int i = 0; i != slotIcons.Capacity; i++) {
+        for (int i = 0; i != slotIcons.Count; i++) {
             var index = i + startIndex;
             if (index < equipments.Count) {
                 var equipment = equipments[index];

@@ -182,15 +182,14 @@ public class Stats
 
     public DamageValue GetBasicDamage()
     {
-        // Critical chance is passed for both of the last two arguments.
-        return new DamageValue(GetRandomAttack(), criticalChance.Max, criticalChance.Max);
+        return new DamageValue(GetRandomAttack(), criticalChance.Max, criticalDamage.Max);
     }
 
     public DamageValue GetBasicDamage(float bonusDamage)
     {
         // bonusDamage is a multiplier, not an addition. A roll of 40 with bonusDamage 1.5 gives
         // 60; the fraction is truncated by the long cast.
-        return new DamageValue((long)((float)GetRandomAttack() * bonusDamage), criticalChance.Max, criticalChance.Max);
+        return new DamageValue((long)((float)GetRandomAttack() * bonusDamage), criticalChance.Max, criticalDamage.Max);
     }
 
     /// <summary>

@@ -36,6 +36,7 @@ public class Stonable : Stopable {
 
     public override void Reset()
     {
+        activate = false;
         target.SetCanPerform(true);
         if (stoneFX != null)
         {

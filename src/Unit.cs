@@ -293,7 +293,7 @@ public class Unit : MonoBehaviour
     public virtual int ModifyHealth(float damage) 
     {
         float damageReductionPercentage = currentStats.damageReduction.Current;
-        int damageReduction = (int)(damage / (1f + (1 * damageReductionPercentage)));
+        int damageReduction = (int)(damage * (damageReductionPercentage / 100));
         int finalDamage = (int)(damage - damageReduction);
         Debug.Log(string.Format("damage:{0}, damge red:{1}, final: {2}", damage, damageReduction, finalDamage));
         // finalDamage is passed unnegated, unlike ApplyDamage.

@@ -75,10 +75,14 @@ public class UpgradePanel : MonoBehaviour
         long priceNeed = GameContants.GetUpgradePrice(currentSelectedItem.GetUpgradeType(), saveGame.GetUpgradeLevel(currentSelectedItem.GetUpgradeType()));
         maxGoldText.text = string.Format("{0}", GameContants.NumberToString(priceNeed));
 
-        string productId = PurchaseManager.ProductId.GetProductID(currentSelectedItem.GetUpgradeType());
-        string iapPrice = PurchaseManager.Instance.GetProductPrice(productId);
-        Debug.Log("iapPrice: " + iapPrice);
-        maxIAPText.text =  string.Format("{0}", iapPrice);
+        // Only party upgrades have a product; the masteries are bought with gold alone.
+        bool hasProduct = PurchaseManager.ProductId.HasProductID(currentSelectedItem.GetUpgradeType());
+        if (hasProduct) {
+            string productId = PurchaseManager.ProductId.GetProductID(currentSelectedItem.GetUpgradeType());
+            string iapPrice = PurchaseManager.Instance.GetProductPrice(productId);
+            Debug.Log("iapPrice: " + iapPrice);
+            maxIAPText.text =  string.Format("{0}", iapPrice);
+        }
 
         // Purchases stay disabled until the purchase system reports it is initialized. The
         // displayed price may be whatever the manager returns before that point.
@@ -88,7 +92,7 @@ public class UpgradePanel : MonoBehaviour
         // Both buttons are hidden once the saved level reaches the maximum for this upgrade type.
         bool shouldShow = saveGame.GetUpgradeLevel(currentSelectedItem.GetUpgradeType()) < GameContants.GetMaxUpgradeLevel(currentSelectedItem.GetUpgradeType());
         upgradeGoldButton.gameObject.SetActive(shouldShow);
-        upgradeIAPButton.gameObject.SetActive(shouldShow);
+        upgradeIAPButton.gameObject.SetActive(shouldShow && hasProduct);
     }
 
     public void LevelUpGoldButton() {

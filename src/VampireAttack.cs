@@ -10,7 +10,6 @@ using DG.Tweening;
 public class VampireAttack : Attack
 {
     public GameObject vampiricFX;
-    private int attackCount = 0;
     private int maxAttackCount = 2;
     public void performVampiricAttack()
     {
@@ -50,7 +49,34 @@ public class VampireAttack : Attack
 
     private void performNormalAttack()
     {
+        attacking = true;
 
+        moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
+
+        Vector3 oldPosition = caster.transform.position;
+
+        RotateCasterToTarget(caster, previousTarget);
+
+        Sequence sequence = DOTween.Sequence();
+
+        sequence.Append(caster.transform.DOMove(previousTarget.transform.position, moveTime).OnComplete(() =>
+        {
+            ApplyDamageToTarget(previousTarget, caster.currentStats.GetBasicDamage());
+        }));
+
+        sequence.Append(caster.transform.DOMove(oldPosition, moveTime));
+
+        sequence.AppendCallback(() =>
+        {
+            GameplayManager.Instance.NextTurn(0.15f);
+
+            if (previousTarget.IsDead())
+            {
+                previousTarget = null;
+            }
+        });
+
+        sequence.Play();
     }
 
     public override void AttackTarget(List<Unit> targets)

@@ -75,6 +75,8 @@ public static class Player {
 					break;
 				case "pause":
 					Engine.SendApplicationPause(true);
+					// away for S seconds of the real clock, which the game reads for the time away
+					System.Threading.Thread.Sleep(words.Length > 1 ? (int) (float.Parse(words[1], CultureInfo.InvariantCulture) * 1000) : 0);
 					Engine.SendApplicationPause(false);
 					Engine.Frame();
 					break;

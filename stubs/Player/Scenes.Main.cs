@@ -40,11 +40,11 @@ public static partial class Scenes {
 			game.gameplayScreenPrefab = Load<GameplayScreen>("Screens/GameplayScreen");
 			game.gameplayManagerPrefab = Load<GameplayManager>("Gameplay/GameplayManager");
 			game.castlePrefab = Load<CastleBuilder>("Castle/Castle");
-			// the hero sprite lists: blank frames
+			// the hero sprite lists Start registers: a blank frame each
 			game.knightSprites = Sprites(); game.thiefSprites = Sprites(); game.priestSprites = Sprites();
 			game.archerSprites = Sprites(); game.wizardSprites = Sprites(); game.barbarianSprites = Sprites();
-			game.druidSprites = Sprites(); game.bardSprites = Sprites(); game.paladinSprites = Sprites();
-			game.templarSprites = Sprites(); game.necromancerSprites = Sprites();
+			game.druidSprites = Sprites(); game.paladinSprites = Sprites(); game.templarSprites = Sprites();
+			game.necromancerSprites = Sprites();
 		});
 
 		Root("GameDataManager", go => {
@@ -64,9 +64,8 @@ public static partial class Scenes {
 
 		JObject audio = JObject.Parse(((TextAsset) Resources.Load("Audio/audio_names")).text);
 		Root("SoundManager", go => {
-			SoundManager sound = go.AddComponent<SoundManager>();
-			sound.soundNames = new List<string>();
-			sound.sounds = audio["sounds"].Select(n => Clip((string) n)).ToArray();
+			// blank clips named as the code plays them (their names become the sound names)
+			go.AddComponent<SoundManager>().sounds = audio["sounds"].Select(n => Clip((string) n)).ToArray();
 		});
 		Root("MusicManager", go => {
 			MusicManager music = go.AddComponent<MusicManager>();
@@ -87,7 +86,6 @@ public static partial class Scenes {
 				resource.prefab = Resources.Load<GameObject>("Heroes/" + c);
 				return resource;
 			}).ToList();
-			resources.runePrefabs = new List<GameResource>();
 		});
 
 		Root("AuraManager", go => {
