@@ -351,7 +351,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 		List<string> newList = new List<string>{GameContants.HeroClass.Knight.Value};
 		
 		List<string> allUnlockHero = newSavedGame.GetAllUnlockHero();
-		for (int i = 0; i != totalUnits - 1; i++)
+		for (int i = 0; i != totalUnits - 1 && allUnlockHero.Count > 0; i++)
 		{
 			int random = UnityEngine.Random.Range(0, allUnlockHero.Count);
 			newList.Add(allUnlockHero[random]);

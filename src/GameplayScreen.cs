@@ -47,7 +47,11 @@ public class GameplayScreen : GameScreen
 
 	override protected void Start()
 	{
-		
+		// the rune shop overlay pauses the run until its close button unpauses it
+		shopButton.onClick.AddListener(() => {
+			GameplayManager.Instance.SetPause(true);
+			shopScreen.gameObject.SetActive(true);
+		});
 	}
 
 	/// <summary>

@@ -131,8 +131,11 @@ public static class Player {
 	static void Call(string target, string[] args, TextWriter output) {
 		int dot = target.LastIndexOf('.');
 		string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
-		MonoBehaviour instance = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
-			.FirstOrDefault(c => c.GetType().Name == typeName && c.enabled && c.gameObject.activeInHierarchy);
+		// PATH/Type.Method: the component on that object (one of several of its type, as a hero's own panel)
+		int slash = typeName.LastIndexOf('/');
+		MonoBehaviour instance = (slash < 0 ? Engine.Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>())
+			: FindActive(typeName.Substring(0, slash)).GetComponents<MonoBehaviour>())
+			.FirstOrDefault(c => c.GetType().Name == typeName.Substring(slash + 1) && c.enabled && c.gameObject.activeInHierarchy);
 		if (instance == null) {
 			throw new ArgumentException("no active " + typeName);
 		}
@@ -167,6 +170,20 @@ public static class Player {
 		}
 	}
 
+	/// <summary>Whether an object or its active children show a text or a coloured sprite.</summary>
+	static bool HasContent(Transform t) {
+		if (t.GetComponent<Text>() != null || t.GetComponent<TextMesh>() != null
+			|| (t.GetComponent<SpriteRenderer>() != null && !t.GetComponent<SpriteRenderer>().color.Equals(Color.white))) {
+			return true;
+		}
+		for (int i = 0; i < t.childCount; i++) {
+			if (t.GetChild(i).gameObject.activeSelf && HasContent(t.GetChild(i))) {
+				return true;
+			}
+		}
+		return false;
+	}
+
 	static void ShowObject(Transform t, int depth, StringBuilder text) {
 		if (!t.gameObject.activeSelf) {
 			return;
@@ -189,8 +206,7 @@ public static class Player {
 		int bare = 0;
 		for (int i = 0; i < t.childCount; i++) {
 			Transform child = t.GetChild(i);
-			if (t.childCount > 8 && child.childCount == 0 && child.GetComponent<Text>() == null && child.GetComponent<TextMesh>() == null
-				&& (child.GetComponent<SpriteRenderer>() == null || child.GetComponent<SpriteRenderer>().color.Equals(Color.white))) {
+			if (t.childCount > 8 && !HasContent(child)) {
 				bare += child.gameObject.activeSelf ? 1 : 0;
 				continue;
 			}

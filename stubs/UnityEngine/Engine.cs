@@ -400,7 +400,7 @@ namespace UnityEngine
 
 		static void Fill(GameObject root, int depth, int prefabs)
 		{
-			if (depth <= 0) return;
+			// At the last level no new objects are made, but lists, strings and plain classes still get their values.
 			foreach (MonoBehaviour mb in root.GetComponentsInChildren<MonoBehaviour>(true))
 				if (mb.GetType().Assembly != stubs) FillFields(mb, mb.gameObject, depth, prefabs, 0);
 		}
@@ -414,7 +414,7 @@ namespace UnityEngine
 				object v = f.GetValue(target);
 				if (typeof(Object).IsAssignableFrom(ft))
 				{
-					if (v == null && !f.IsDefined(typeof(HideInInspector), false))
+					if (v == null && depth > 0 && !f.IsDefined(typeof(HideInInspector), false))
 					{
 						Object blank = Blank(ft, f.Name, owner, depth, prefabs);
 						if ((object)blank != null) f.SetValue(target, blank);
