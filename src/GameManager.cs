@@ -344,8 +344,8 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Both sequences use the same delay, so correct order depends on the first callback firing
-    /// before the second one.
+    /// As in StartInitialLoadingScreen, loading starts after the fade-in, once the loading screen's
+    /// Start has run.
     /// </summary>
     public void StartPartyLoadingScreenFromNextUniverse() {
         // This call is made without a null check, unlike the checks inside the callback.
@@ -375,7 +375,7 @@ public class GameManager : MonoBehaviour {
         s.AppendCallback(delegate {
             loadingScreen.LoadPartyScren();
         });
-        s.SetDelay(GameContants.Values.SCREEN_FADE_DELAY_TIME);
+        s.SetDelay(GameContants.Values.SCREEN_FADE_DELAY_TIME + GameContants.Values.SCREEN_FADE_IN_TIME);
         s.Play();
     }
 

@@ -103,9 +103,43 @@ public class HeroSkillUpgradePanel : MonoBehaviour {
 	}
 
 	private void UpdateLearningTimePrcess(HeroSkillUpgrade heroSkillUpgrade) {
+		upgradeButtonPanel.SetActive(!heroSkillUpgrade.IsLevelMax());
+		if (!heroSkillUpgrade.IsLevelMax()) {
+			UpdateLevelUpButton(heroSkillUpgrade);
+		}
 	}
 
+	/// <summary>
+	/// The button in upgradeButtonPanel learns the skill, counts the learning time down (again each
+	/// second through UpdateLearinngTimeLeft) and, once learned, levels the skill up when tapped.
+	/// </summary>
 	private void UpdateLevelUpButton(HeroSkillUpgrade heroSkillUpgrade) {
+		Button upgradeButton = upgradeButtonPanel.GetComponentInChildren<Button>();
+		NewSavedGame game = GameDataManager.Instance.GetNewSavedGame();
+		NewSavedGame.LearningSkillProcess learningSkillProcess = heroSkillUpgrade.GetLearningSkillProcess();
+		upgradeButton.onClick.RemoveAllListeners();
+		if (learningSkillProcess != null) {
+			upgradeButton.interactable = false;
+			SetTextInButton(upgradeButton, "Learning - " + learningSkillProcess.GetLearningTimeLeft());
+			UpdateLearinngTimeLeft(heroSkillUpgrade);
+		} else if (heroSkillUpgrade.GetFinishedLearningSkillProcess() != null) {
+			upgradeButton.interactable = true;
+			SetTextInButton(upgradeButton, "Tap to finish learning");
+			upgradeButton.onClick.AddListener(() => {
+				game.LevelUpHeroSkill(heroClass, skillOrder);
+				UpdateData();
+			});
+		} else {
+			bool canLevelUp = heroSkillUpgrade.CanLevelUp();
+			int learningTime = GameContants.GetLearningSkillTime(heroSkillUpgrade.GetCurrentSkillLevel());
+			upgradeButton.interactable = canLevelUp;
+			SetTextInButton(upgradeButton, string.Format("Learn - {0}s", learningTime));
+			SetTextColorInButton(upgradeButton, canLevelUp);
+			upgradeButton.onClick.AddListener(() => {
+				game.StartLearnSkill(heroClass, skillOrder, learningTime);
+				UpdateData();
+			});
+		}
 	}
 
 	private void SetTextInButton(Button button, string text) {

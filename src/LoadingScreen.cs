@@ -39,8 +39,8 @@ public class LoadingScreen : GameScreen, PurchaseManager.QueryPurchaseListener
 	}
 
 	/// <summary>
-	/// Offline skips both setups and goes straight to the party screen; online, setups already done
-	/// never report back here.
+	/// Offline skips both setups and goes straight to the party screen; online, a setup already done
+	/// counts as finished at once, so Start must have added the keys before this runs.
 	/// </summary>
 	public void LoadPartyScren() {
 		// in app product manager
@@ -50,9 +50,13 @@ public class LoadingScreen : GameScreen, PurchaseManager.QueryPurchaseListener
             Debug.Log("Has internet");
             if (!PurchaseManager.Instance.IsInitialized())
                 PurchaseManager.Instance.InitializePurchasing(this);
+            else
+                this.FinishInitialization(IN_APP_INITIALZATION);
 
             if (!GooglePlayGameManager.Instance.HasSignedIn())
                 GooglePlayGameManager.Instance.SignIn(FinishSignInPlayGame);
+            else
+                this.FinishInitialization(PLAY_GAME_INITIALZATION);
         }
         else
         {

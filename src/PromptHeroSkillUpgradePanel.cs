@@ -191,6 +191,17 @@ public class PromptHeroSkillUpgradePanel : MonoBehaviour {
 
     void UpdateLevelUpButton(HeroSkillUpgrade heroSkillUpgrade)
     {
+        bool canLevelUp = heroSkillUpgrade.CanLevelUp();
+        int learningTime = GameContants.GetLearningSkillTime(heroSkillUpgrade.GetCurrentSkillLevel());
+        SetTextInButton(upgradeGoldButton, string.Format("Learn - {0}s", learningTime));
+        SetTextColorInButton(upgradeGoldButton, canLevelUp);
+        upgradeGoldButton.interactable = canLevelUp;
+        upgradeGoldButton.onClick.RemoveAllListeners();
+        upgradeGoldButton.onClick.AddListener(() =>
+        {
+            GameDataManager.Instance.GetNewSavedGame().StartLearnSkill(heroClass, skillOrder, learningTime);
+            UpdateData();
+        });
     }
 
     void SetTextInButton(Button button, string text)

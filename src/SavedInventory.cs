@@ -151,9 +151,10 @@ public class SavedInventory
          if (savedEquipment.legendaryStatBonuses.Count > 0)
          {
             currentId++;
-            // Kept items are renumbered in order; three survivors become ids 0, 1 and 2. The
-            // isEquiped flag is not cleared here.
+            // Kept items are renumbered in order; three survivors become ids 0, 1 and 2. No hero
+            // wears them any more, so they are free to equip again.
             savedEquipment.id = currentId;
+            savedEquipment.isEquiped = false;
             inventory.Add(savedEquipment);
          }
       }

@@ -195,6 +195,9 @@ namespace Elvavel
 			Statistics stat = new Statistics();
 			stat.Set(statistics);
 			stat.Add(inventory.GetTotalStatistics());
+			// Add refills each sum to its Max, so health and mana take off again what the actor has lost.
+			stat.health.Modify(statistics.health.Current - statistics.health.Max);
+			stat.mana.Modify(statistics.mana.Current - statistics.mana.Max);
 			return stat;
 		}
 		

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine.SceneManagement;
 
 namespace Elvavel
@@ -131,11 +132,21 @@ namespace Elvavel
         // SaveMap()
         public void SaveMap(string mapName)
         {
+            // The paths are relative to the project folder; a run writes them under the data
+            // folder, whose Resources folders are read as well.
+            string path = Application.persistentDataPath + "/" + MAP_PATH;
+            Directory.CreateDirectory(path);
+            // The map takes the name it is saved under, which LoadFromText reads back.
+            Framework.map.name = mapName;
+            using (StreamWriter sw = File.CreateText(path + mapName + ".txt"))
+                Framework.map.SaveToText(Framework.LoadStyle.Resources, sw);
+            UnityEditor.AssetDatabase.Refresh();
         }
 
         // SaveMapPatch()
         public void SaveMapPatch(MapPatch patch)
         {
+            UnityEditor.PrefabUtility.CreatePrefab(Application.persistentDataPath + "/" + MAP_PATCH_PATH + patch.name + ".prefab", patch.gameObject);
         }
 
 
@@ -173,6 +184,11 @@ namespace Elvavel
         // LoadMap()
         private void LoadMap()
         {
+            Map map = Framework.LoadMap(mapName, Framework.LoadStyle.Resources);
+            Framework.SetAsCurrentMap(map);
+            // The GUI bounds the pointer by the map size, set in the inspector only for a new map.
+            mapWidth = map.width;
+            mapHeight = map.height;
         }
     }
 }

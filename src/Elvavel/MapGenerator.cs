@@ -205,8 +205,8 @@ namespace Elvavel
 		}
 		protected void SpawnEnemies(ref bool[,] map, Vector2 startPosition) {
 			EnemyGenerator enemyGen = GetComponent<EnemyGenerator> ();
-			// The int overload excludes the max, so maxToSpawn itself is never reached.
-			int toSpawn = UnityEngine.Random.Range (enemyGen.minToSpawn, enemyGen.maxToSpawn);
+			// The int overload excludes its max, hence the +1 to include maxToSpawn.
+			int toSpawn = UnityEngine.Random.Range (enemyGen.minToSpawn, enemyGen.maxToSpawn + 1);
 			// i advances only on success; if no free cell lies beyond enemySafeSpawn, this never
 			// ends.
 			for (int i = 0; i < toSpawn; ) {
@@ -255,9 +255,9 @@ namespace Elvavel
 					createdTile.teleport_loadMapID = previousMapID;
 				}
 				createdTile.teleport_randomizeSpawnPosition = false;
-				// This depends on SpawnActors; it has not run yet inside PopulateMapGeometry, so
-				// the main actor here may come from an earlier map.
-				createdTile.teleport_spawnPosition = new Vector2 (Framework.MainActor.transform.position.x, Framework.MainActor.transform.position.y);
+				// SpawnActors has not run yet, so the main actor here is the one coming from the
+				// previous map; on the first map there is none, and the entrance keeps its own tile.
+				createdTile.teleport_spawnPosition = Framework.MainActor != null ? new Vector2 (Framework.MainActor.transform.position.x, Framework.MainActor.transform.position.y) : entrancePosition;
 			}
 		}
 

@@ -61,6 +61,7 @@ public static class Player {
 				case "key":
 					Input.PressKey((KeyCode) Enum.Parse(typeof(KeyCode), words[1], true));
 					Engine.Frame();
+					Engine.Frame();
 					break;
 				case "mouse":
 					int mouseButton = int.Parse(words[1]);
@@ -170,10 +171,9 @@ public static class Player {
 		}
 	}
 
-	/// <summary>Whether an object or its active children show a text or a coloured sprite.</summary>
+	/// <summary>Whether an object or its active children show a text.</summary>
 	static bool HasContent(Transform t) {
-		if (t.GetComponent<Text>() != null || t.GetComponent<TextMesh>() != null
-			|| (t.GetComponent<SpriteRenderer>() != null && !t.GetComponent<SpriteRenderer>().color.Equals(Color.white))) {
+		if (t.GetComponent<Text>() != null || t.GetComponent<TextMesh>() != null) {
 			return true;
 		}
 		for (int i = 0; i < t.childCount; i++) {
@@ -202,11 +202,11 @@ public static class Player {
 			text.Append(" color=").Append(sprite.color);
 		}
 		text.Append('\n');
-		// Long runs of bare leaves (grid cells, sound channels) are counted, not listed.
+		// Among many children, those without texts (grid cells, tiles, sound channels) are counted, not listed.
 		int bare = 0;
 		for (int i = 0; i < t.childCount; i++) {
 			Transform child = t.GetChild(i);
-			if (t.childCount > 8 && !HasContent(child)) {
+			if (t.childCount > 4 && !HasContent(child)) {
 				bare += child.gameObject.activeSelf ? 1 : 0;
 				continue;
 			}

@@ -3,8 +3,10 @@
 // is made inactive, given what no default gives (prefabs and data from src/Resources), blank-filled for the rest of
 // the layout and art (Engine.Fill), then woken, so Awake runs after its fields are set, as in a loaded scene.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using Gamelogic.Grids;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -14,6 +16,7 @@ public static partial class Scenes {
 	static readonly string[] HeroClasses = { "Knight", "Thief", "Priest", "Archer", "Wizard", "Barbarian", "Druid", "Paladin", "Templar", "Necromancer" };
 
 	public static void BuildMain() {
+		ShowExtra = ShowDungeon;
 		Root("Main Camera", go => {
 			go.tag = "MainCamera";
 			go.transform.position = new Vector3(0f, 0f, -10f);
@@ -101,6 +104,29 @@ public static partial class Scenes {
 		Root("RunePrefabManager", go => {
 			go.AddComponent<RunePrefabManager>().runePrefabs = Resources.LoadAll<RunePrefab>("Runes").ToList();
 		});
+	}
+
+	// The dungeon of a run as the gameplay screen draws it, top row first (# wall, E exit, . floor, a hero by its index,
+	// a monster by its letter), then each unit with its health, which the screen shows as bars.
+	static void ShowDungeon(TextWriter output) {
+		GameplayManager gameplay = GameplayManager.Instance;
+		if (gameplay == null || gameplay.dungeon.grid == null) {
+			return;
+		}
+		List<Unit> units = gameplay.heroes.Cast<Unit>().Concat(gameplay.monsters).Where(u => u != null).ToList();
+		string marks = "0123456789".Substring(0, gameplay.heroes.Count(u => u != null)) + "abcdefghijklmnopqrstuvwxyz";
+		RectGrid<DungeonCell> grid = gameplay.dungeon.grid;
+		for (int y = (int) gameplay.dungeon.size.y - 1; y >= 0; y--) {
+			output.WriteLine(string.Concat(Enumerable.Range(0, (int) gameplay.dungeon.size.x).Select(x => {
+				DungeonCell cell = grid[new RectPoint(x, y)];
+				int unit = units.IndexOf(cell.unit);
+				return unit >= 0 && !cell.unit.IsDead() ? marks[unit]
+					: new RectPoint(x, y) == gameplay.dungeon.exitPoint ? 'E' : cell.walkable ? '.' : '#';
+			})));
+		}
+		for (int i = 0; i < units.Count; i++) {
+			output.WriteLine(marks[i] + " " + units[i].name + " " + units[i].cellPosition + " hp " + Mathf.CeilToInt(units[i].currentStats.health.Current) + "/" + units[i].currentStats.health.Max);
+		}
 	}
 
 	// A root as a scene holds it: made inactive, set up, blank-filled, then woken.

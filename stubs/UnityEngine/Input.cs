@@ -36,6 +36,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 		static readonly bool[] buttonsDown = new bool[3], buttonsUp = new bool[3];
 		static readonly List<Touch> touchList = new List<Touch>();
+		static float scroll;
 
 		public static Vector3 mousePosition { get; private set; }
 		public static int touchCount { get { return touchList.Count; } }
@@ -46,8 +47,11 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) { return buttonsDown[button]; }
 		public static bool GetMouseButtonUp(int button) { return buttonsUp[button]; }
 
-		// No axes are fed: always at rest.
-		public static float GetAxis(string axisName) { return 0f; }
+		// Only the mouse wheel is fed (Scroll); other axes are always at rest.
+		public static float GetAxis(string axisName) { return axisName == "Mouse ScrollWheel" ? scroll : 0f; }
+
+		// Host: the mouse wheel turns by amount next frame (the axis "Mouse ScrollWheel" for that frame).
+		public static void Scroll(float amount) { Queue(0, () => scroll = amount); }
 
 		// Host: the key goes down next frame (held for that frame).
 		public static void PressKey(KeyCode key) { Queue(0, () => keysDown.Add(key)); }
@@ -90,6 +94,7 @@ namespace UnityEngine
 		{
 			keysDown.Clear();
 			touchList.Clear();
+			scroll = 0f;
 			Array.Clear(buttonsDown, 0, 3);
 			Array.Clear(buttonsUp, 0, 3);
 			if (queue.Count == 0) return;

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+using Attribute = Elvavel.Attribute;
+
+// Issue 2: the project's own rules that the jobs rest on: unit stats by type and level, the critical roll,
+// and Elvavel's attribute arithmetic.
+public class RulesTests : IDisposable
+{
+	readonly string dataDir = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+		if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+	}
+
+	[Fact]
+	public void StatsFollowTheUnitTypeLevelAndUniverse()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		Assert.True(Player.Start("Main"));
+		Engine.Run(1f);
+		GameDataManager.Instance.GetNewSavedGame().currentUniverse = 1;
+
+		// hero: 44 * 10^1.3 * 1^0.3 + 44 * 8
+		Stats knight = UnitStatsGenerator.GetStatsForUnit(GameContants.HeroClass.Knight.Value, 10);
+		Assert.Equal(44 * Math.Pow(10, 1.3) + 352, knight.health.Max, 0);
+		Assert.Equal(50f, knight.criticalDamage.Max);
+		// a weak melee monster of level 1: 16.5 + 2 * 16.5
+		Stats monster = UnitStatsGenerator.GetStatsForUnit(GameContants.MonsterType.MeleeWeak.Value, 1);
+		Assert.Equal(49.5f, monster.health.Max, 0);
+		// an unknown type keeps the base stats
+		Assert.Equal(Stats.CreateBasedStats().health.Max, UnitStatsGenerator.GetStatsForUnit("NOBODY", 5).health.Max);
+	}
+
+	[Fact]
+	public void ACriticalHitAddsItsPercentAndZeroChanceNeverCrits()
+	{
+		for (int i = 0; i < 50; i++)
+		{
+			DamageValue never = new DamageValue(200, 0, 50);
+			Assert.False(never.IsCrit());
+			Assert.Equal(200, never.GetDamage());
+		}
+		DamageValue always = new DamageValue(200, 100, 50);
+		Assert.True(always.IsCrit());
+		Assert.Equal(300, always.GetDamage());
+		always.SetDamage(40);
+		Assert.Equal(60, always.GetDamage());
+	}
+
+	[Fact]
+	public void AttributesRoundTheBonusUpAndKeepCurrentInRange()
+	{
+		Attribute a = new Attribute();
+		a.Set(10, 10);
+		a.ModifyPercentage(15);
+		Assert.Equal(12f, a.Max);
+		a.Modify(100);
+		Assert.Equal(12f, a.Current);
+		a.Modify(-50);
+		Assert.Equal(0f, a.Current);
+		a.Modify(0.5f, 0);
+		Assert.True(a.ReachedMin());
+	}
+}
