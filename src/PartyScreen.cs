@@ -746,6 +746,8 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 					ConversationList conversationList = GameDataManager.Instance.conversationLists [tutorialIndex];
 
 					conversationDialog.SetEnableSkipButton (false);
+					// nothing to do at its end: an earlier tutorial's close action must not run again
+					conversationDialog.SetCloseButtonAction (null);
 					conversationDialog.ShowConversation (conversationList);
 					conversationDialog.SetActiveBackground (true);
 				} else {

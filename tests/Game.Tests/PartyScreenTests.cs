@@ -354,13 +354,15 @@ public class PartyScreenTests : IDisposable
 	[Fact]
 	public void ThePartyUpgradeTutorialWaitsForEnoughGoldThenIntroducesTheUpgrades()
 	{
-		Start((game, inventory) => { });
+		Start();
 		string shown = Play("call PartyScreen.ShowMerchantPanel", "wait 1", "call PartyScreen.OpenPartyUpgradePanel", "wait 1", "show");
 		Assert.Contains("Party upgrades are not cheap", shown);
 		Play(Next(2), "wait 1");
 		Assert.False(Party.conversationDialog.gameObject.activeSelf);
 		Assert.False(Party.partyUpgradePanel.gameObject.activeSelf);
 		Assert.False(Game.IsTutorialFinish(GameContants.Tutorial.CollectMinGoldForUnlockPartyUpgrade.Value));
+		// the first tutorial's end is not played again: the party panel keeps its close button
+		Assert.True(Party.promptPlayPanel.closeButton.gameObject.activeSelf);
 
 		shown = Play("call PartyScreen.Gold", "call PartyScreen.OpenPartyUpgradePanel", "wait 1", "show");
 		Assert.Contains("You have enough gold for a party upgrade!", shown);

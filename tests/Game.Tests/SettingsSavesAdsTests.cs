@@ -12,7 +12,7 @@ using Xunit;
 public class SettingsSavesAdsTests : IDisposable
 {
 	readonly string dataDir = Path.Combine(Path.GetTempPath(), "settings-saves-ads-" + Guid.NewGuid().ToString("N"));
-	StringWriter screen = new StringWriter();
+	readonly StringWriter screen = new StringWriter();
 
 	public SettingsSavesAdsTests()
 	{
@@ -75,7 +75,6 @@ public class SettingsSavesAdsTests : IDisposable
 		{
 			prepare(Game);
 			GameDataManager.Instance.Save();
-			prepare = null;
 			Start();
 		}
 	}
@@ -109,6 +108,7 @@ public class SettingsSavesAdsTests : IDisposable
 		long gold = Game.GetGold();
 		Assert.Equal(3, Game.GetMaxReachFloor());
 
+		// the party itself the game empties at each start (GameManager.StartInitialLoadingScreen)
 		Start();
 		Assert.Contains("Gold \"" + GameContants.NumberToString(gold) + "\"", Show());
 		Assert.Equal(3, Game.GetCurrentFloor());
@@ -119,6 +119,7 @@ public class SettingsSavesAdsTests : IDisposable
 		Play("call PartyScreen.ShowHeroListPanel", "wait 1");
 		Assert.Contains("Level \"2\"", Show());
 	}
+
 	[Fact]
 	public void SettingsSwitchMusicAndSoundForGoodAndOpenTheirPanelsAndLinks()
 	{
