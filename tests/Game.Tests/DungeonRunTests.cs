@@ -53,7 +53,7 @@ public class DungeonRunTests : IDisposable
 
 	// The party screen past the merchant's tutorial, seeded, with these heroes at this level hired into the party (in the
 	// save, as the hire panel does) and the first fight done.
-	NewSavedGame Party(int level, params string[] classes)
+	void Party(int level, params string[] classes)
 	{
 		Assert.True(Player.Start("Main"));
 		Play("wait 6", "click Skip");
@@ -65,7 +65,6 @@ public class DungeonRunTests : IDisposable
 			Save.AssignHeroToPartySlot(heroClass, heroClass);
 		}
 		Save.FinishTutorial(GameContants.Tutorial.FirstFight.Value);
-		return Save;
 	}
 
 	// The Start button on a save standing at this floor; the gameplay screen is up after its fade and loading screen.
@@ -75,14 +74,18 @@ public class DungeonRunTests : IDisposable
 		Play("call PartyScreen.StartGameButton", "wait 6");
 	}
 
-	// Dungeon0's monster and mini-boss lists hold only this monster (the preset is prefab data; each start reloads it).
-	static Monster OnlyMonster(string prefab)
+	// The floor the save file holds.
+	int SavedFloor()
+	{
+		return (int) JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "NewSavedGame.json")))["currentFloor"];
+	}
+
+	// Dungeon0's monster and mini-boss lists hold only these monsters (the preset is prefab data; each start reloads it).
+	static void OnlyMonster(string prefab, string miniBoss = null)
 	{
 		DungeonPreset preset = Resources.Load<GameObject>("Dungeons/Dungeon0").GetComponent<DungeonPreset>();
-		Monster monster = Resources.Load<GameObject>(prefab).GetComponent<Monster>();
-		preset.meleeMonsters = new List<Monster> { monster };
-		preset.miniBosses = new List<Monster> { monster };
-		return monster;
+		preset.meleeMonsters = new List<Monster> { Resources.Load<GameObject>(prefab).GetComponent<Monster>() };
+		preset.miniBosses = new List<Monster> { Resources.Load<GameObject>(miniBoss ?? prefab).GetComponent<Monster>() };
 	}
 
 	// Frames until the condition holds (true) or the seconds pass (false).
@@ -155,7 +158,9 @@ public class DungeonRunTests : IDisposable
 	{
 		Party(30, "KNIGHT", "PRIEST");
 		StartAt(8);
-		Assert.Contains("Floor \"Floor: 8\"", Show());
+		string start = Show();
+		Assert.Contains("Floor \"Floor: 8\"", start);
+		Assert.Matches(@"\n1 Priest\(Clone\)_1 \(\d+, \d+\) hp \d+/\d+\n", start);   // the units and their health
 		long gold = Save.GetGold();
 
 		// floors 8 and 9: every monster dies and drops gold, the party walks out and the next floor is saved
@@ -176,12 +181,6 @@ public class DungeonRunTests : IDisposable
 		Assert.Contains("Floor \"Floor: 11\"", screenText);
 		Assert.Contains("Gold \"" + GameContants.NumberToString(Save.GetGold()) + "\"", screenText);
 		Assert.Empty(Engine.Errors);
-	}
-
-	// The floor the save file holds.
-	int SavedFloor()
-	{
-		return (int) JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "NewSavedGame.json")))["currentFloor"];
 	}
 
 	[Theory]
@@ -271,23 +270,22 @@ public class DungeonRunTests : IDisposable
 	public void AHeroStonedWhenTheFloorEndsIsStonedAgainLater()
 	{
 		Party(30, "KNIGHT", "ARCHER");
-		OnlyMonster("Monsters/Skeleton");
+		OnlyMonster("Monsters/Skeleton", "MiniBosses/Beholder");
 		StartAt(9);
 		Hero knight = Gameplay.heroes[0];
 		knight.GetComponent<Stonable>().ActivateStop(100);
 		Assert.True(RunUntil(() => Save.GetCurrentFloor() == 10, 60f));
 		Assert.True(knight.CanPerform());
-
-		OnlyMonster("MiniBosses/Beholder");
-		Play("wait 2");
-		Assert.True(RunUntil(() => !knight.CanPerform(), 60f));
+		Assert.Equal("Beholder", Gameplay.monsters.Single().unitName);
+		Assert.True(RunUntil(() => !knight.CanPerform() && knight.GetComponent<_2dxFX_StoneFX>() != null, 60f));
 		Assert.Empty(Engine.Errors);
 	}
 
 	[Fact]
-	public void HitsFollowEvasionCriticalDamageReductionAndLifeSteal()
+	public void HitsFollowEvasionCriticalDamageReductionLifeStealAndRegeneration()
 	{
 		Party(30, "KNIGHT");
+		Save.UnlockArtifact(GameContants.GetBossList()[0], 1);   // the party's health regeneration: 10 a turn
 		StartAt(1);
 		Hero knight = Gameplay.heroes.Single();
 		Monster skeleton = Gameplay.monsters.Single();
@@ -307,7 +305,8 @@ public class DungeonRunTests : IDisposable
 		Assert.Equal(925, skeleton.currentStats.health.Current);
 		Assert.True(RunUntil(() => Numbers(knight).Any(n => IsHeal(n) && n.text == "+8"), 1f));
 
-		// the skeleton never lands a hit
+		// the knight heals itself before it attacks; the skeleton never lands a hit
+		Assert.True(RunUntil(() => Numbers(knight).Any(n => IsHeal(n) && n.text == "+10"), 30f));
 		Assert.True(RunUntil(() => Numbers(knight).Any(n => n.text == "MISS"), 30f));
 		Assert.Equal(knight.currentStats.health.Max, knight.currentStats.health.Current);
 		Assert.Empty(Engine.Errors);
