@@ -36,7 +36,7 @@ namespace UnityEngine
 				foreach (Camera c in FindObjectsOfType<Camera>())
 				{
 					if (!c.enabled) continue;
-					if (c.CompareTag("MainCamera")) return c;
+					if (c.gameObject.tag == "MainCamera") return c;
 					if (first == null) first = c;
 				}
 				return first;

@@ -23,14 +23,11 @@ namespace UnityEngine
 			set { if ((object)m_gameObject != null) m_gameObject.name = value; else base.name = value; }
 		}
 
-		public bool CompareTag(string tag) { return m_gameObject.tag == tag; }
-
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
 	}
 
 	public partial class Behaviour : Component

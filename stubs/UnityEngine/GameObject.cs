@@ -48,8 +48,6 @@ namespace UnityEngine
 		// In the running scene and active: gets messages.
 		internal bool Live { get { return !destroyed && activeInHierarchy && !IsAsset; } }
 
-		public bool CompareTag(string tag) { return this.tag == tag; }
-
 		public void SetActive(bool value)
 		{
 			if (m_active == value) return;
@@ -141,36 +139,6 @@ namespace UnityEngine
 				Collect(child.gameObject, found, includeInactive, first);
 				if (first && found.Count > 0) return;
 			}
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; (object)t != null; t = t.m_parent)
-			{
-				if (!t.gameObject.activeInHierarchy) continue;
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
-		// An active object by name, or by a path "Parent/Child" ("/Root/Child" from a root).
-		public static GameObject Find(string name)
-		{
-			string[] parts = name.Split('/');
-			foreach (GameObject go in Engine.objects.ToArray())
-			{
-				if (!go.Live || go.name != parts[parts.Length - 1]) continue;
-				Transform t = go.transform;
-				int i = parts.Length - 2;
-				for (; i >= 0 && parts[i] != ""; i--)
-				{
-					t = t.m_parent;
-					if ((object)t == null || t.name != parts[i]) break;
-				}
-				if (i < 0 || (parts[i] == "" && i == 0 && (object)t.m_parent == null)) return go;
-			}
-			return null;
 		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -45,26 +45,13 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.Stop(); }
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in running.ToArray()) if (!c.invoke && c.methodName == methodName) c.Stop();
-		}
-
-		public void StopAllCoroutines()
-		{
-			foreach (Coroutine c in running.ToArray()) if (!c.invoke) c.Stop();
-		}
-
 		internal void StopAll(bool invokesToo)
 		{
 			foreach (Coroutine c in running.ToArray()) if (invokesToo || !c.invoke) c.Stop();
 		}
 
-		// Calls the method (any visibility) after time seconds of game time, then every repeatRate seconds.
+		// Calls the method (any visibility) after time seconds of game time.
 		public void Invoke(string methodName, float time) { Begin(Invoking(methodName, time, -1f), methodName, true); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Begin(Invoking(methodName, time, repeatRate), methodName, true); }
 
 		IEnumerator Invoking(string methodName, float time, float repeatRate)
 		{
@@ -75,22 +62,6 @@ namespace UnityEngine
 				if (repeatRate < 0f) yield break;
 				yield return new WaitForSeconds(repeatRate);
 			}
-		}
-
-		public void CancelInvoke()
-		{
-			foreach (Coroutine c in running.ToArray()) if (c.invoke) c.Stop();
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			foreach (Coroutine c in running.ToArray()) if (c.invoke && c.methodName == methodName) c.Stop();
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			foreach (Coroutine c in running) if (c.invoke && !c.done && c.methodName == methodName) return true;
-			return false;
 		}
 	}
 }

@@ -10,14 +10,11 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		// Single: every scene root not kept by DontDestroyOnLoad is destroyed first.
-		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Engine.RequestScene(sceneName, mode == LoadSceneMode.Additive); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(NameOf(sceneBuildIndex), mode); }
-
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
-			LoadScene(sceneName, mode);
+			Engine.RequestScene(sceneName, mode == LoadSceneMode.Additive);
 			return new AsyncOperation();
 		}
 

@@ -118,8 +118,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex() { return (object)m_parent == null ? 0 : m_parent.children.IndexOf(this); }
-
 		public void SetSiblingIndex(int index)
 		{
 			if ((object)m_parent == null) return;
@@ -127,9 +125,6 @@ namespace UnityEngine
 			list.Remove(this);
 			list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
 		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		// Moves along the object's own axes.
 		public void Translate(Vector3 translation) { position += rotation * translation; }
