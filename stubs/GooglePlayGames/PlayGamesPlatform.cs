@@ -17,8 +17,6 @@ namespace GooglePlayGames
 
         private static PlayGamesPlatform instance;
         private static bool hooked;
-        private static readonly List<Action> waiting = new List<Action>();
-        private static readonly List<Action> due = new List<Action>();
 
         private readonly LocalUser user = new LocalUser();
         private readonly SavedGameClient savedGame = new SavedGameClient();
@@ -69,11 +67,11 @@ namespace GooglePlayGames
             });
         }
 
-        /// <summary>Runs the action on a later frame: queued now, due at the next frame's end, run at the end of the frame after.</summary>
+        /// <summary>Runs the action on a later frame (Engine.Later); the first use hooks the reset of this stand-in's state.</summary>
         internal static void Later(Action action)
         {
             Hook();
-            waiting.Add(action);
+            Engine.Later(action);
         }
 
         private static void Hook()
@@ -83,37 +81,13 @@ namespace GooglePlayGames
                 return;
             }
             hooked = true;
-            Engine.Updated += OnUpdated;
             Engine.Resetting += OnResetting;
-        }
-
-        private static void OnUpdated()
-        {
-            Action[] run = due.ToArray();
-            due.Clear();
-            due.AddRange(waiting);
-            waiting.Clear();
-            foreach (Action action in run)
-            {
-                // Each answer is its own callback: one that throws does not stop the others.
-                try
-                {
-                    action();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
         }
 
         private static void OnResetting()
         {
-            Engine.Updated -= OnUpdated;
             Engine.Resetting -= OnResetting;
             hooked = false;
-            waiting.Clear();
-            due.Clear();
             instance = null;
             Social.Active = null;
             FailSignInForTest = false;

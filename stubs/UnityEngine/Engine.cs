@@ -34,6 +34,11 @@ namespace UnityEngine
 		// The build settings' scene list: a scene loaded by index is loaded by this name.
 		public static string[] SceneNames = new string[0];
 
+		// Runs the action on a later frame (due at the next frame's end, run at the end of the frame after), as the
+		// outside services' stand-ins answer; one that throws is logged and does not stop the others.
+		public static void Later(Action action) { later.Add(action); }
+		static readonly List<Action> later = new List<Action>(), laterDue = new List<Action>();
+
 		// Stand-ins' records: "[stub] ..." through Debug.Log.
 		public static void Log(string message) { Debug.Log("[stub] " + message); }
 
@@ -58,6 +63,8 @@ namespace UnityEngine
 			pendingDestroys.Clear();
 			taps.Clear();
 			pendingScenes.Clear();
+			later.Clear();
+			laterDue.Clear();
 			Errors.Clear();
 			Time.Reset();
 			Input.Reset();
@@ -101,12 +108,16 @@ namespace UnityEngine
 			SendAll("Update");
 			RunCoroutines(false);
 			SendAll("LateUpdate");
-			if (Updated != null)
-				foreach (Action a in Updated.GetInvocationList())
-				{
-					try { a(); }
-					catch (Exception e) { Debug.LogException(e); }
-				}
+			List<Action> answers = Updated != null ? Updated.GetInvocationList().Cast<Action>().ToList() : new List<Action>();
+			answers.AddRange(laterDue);
+			laterDue.Clear();
+			laterDue.AddRange(later);
+			later.Clear();
+			foreach (Action a in answers)
+			{
+				try { a(); }
+				catch (Exception e) { Debug.LogException(e); }
+			}
 			RunCoroutines(true);
 			for (int pass = 0; pass < 10 && pendingDestroys.Count > 0; pass++)
 			{
