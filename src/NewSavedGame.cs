@@ -611,13 +611,18 @@ public class NewSavedGame : NewSavedGame.ILearningSkillProcess
         currentLevel += 1;
         currentLevel = (long)Mathf.Clamp(currentLevel, 0f, GameContants.GetMaxUpgradeLevel(type));
         
+        // A key the save does not hold yet (a mastery) is stored here too.
         partyUpgradeLevels[type] = currentLevel;
-
-        if (type.Equals(GameContants.PartyUpgrade.OfflineGoldBonus.Value))
+        if (partyUpgradeLevels.ContainsKey(type))
         {
-            if (currentLevel == 1)
+            partyUpgradeLevels[type] = currentLevel;
+
+            if (type.Equals(GameContants.PartyUpgrade.OfflineGoldBonus.Value))
             {
-                goldFactoryTime = DateTime.Now;
+                if (currentLevel == 1)
+                {
+                    goldFactoryTime = DateTime.Now;
+                }
             }
         }
 
