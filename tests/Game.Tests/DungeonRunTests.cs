@@ -9,26 +9,11 @@ using Xunit;
 // Issue 13: dungeon runs from the Main scene as the player starts them: the start from the floor panel with the first
 // fight, a seeded run over floors, every hero skill and monster attack kind, the rules of a hit, bosses, game over,
 // pause and quit.
-public class DungeonRunTests : IDisposable
+public class DungeonRunTests : SceneTest
 {
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "dungeon-run-" + Guid.NewGuid().ToString("N"));
 	readonly StringWriter screen = new StringWriter();
 
-	public DungeonRunTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-		Debug.Quiet = true;
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Debug.Quiet = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Directory.Delete(dataDir, true);
-	}
+	public DungeonRunTests() : base("dungeon-run-") { }
 
 	static GameplayManager Gameplay => GameplayManager.Instance;
 
@@ -36,7 +21,8 @@ public class DungeonRunTests : IDisposable
 
 	static NewSavedGame Save => GameDataManager.Instance.GetNewSavedGame();
 
-	void Play(params string[] lines)
+	// Unlike SceneTest's, the lines' output is not checked; it goes to Show.
+	new void Play(params string[] lines)
 	{
 		foreach (string line in lines)
 		{
@@ -44,7 +30,8 @@ public class DungeonRunTests : IDisposable
 		}
 	}
 
-	string Show()
+	// The screen, through Play's `show`.
+	new string Show()
 	{
 		screen.GetStringBuilder().Clear();
 		Play("show");

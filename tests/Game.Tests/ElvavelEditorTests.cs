@@ -7,21 +7,14 @@ using Xunit;
 
 // Issue 15: the map editor as the player starts it, worked through its GUI's handlers after `mouse` has placed the
 // pointer, its palette icons and fields (EditorInput), the camera keys and wheel.
-public class ElvavelEditorTests : IDisposable
+public class ElvavelEditorTests : SceneTest
 {
-	readonly string dataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elvavel-editor-" + Guid.NewGuid().ToString("N"));
+	public ElvavelEditorTests() : base("elvavel-editor-", offline: false, quiet: false) { }
 
-	public ElvavelEditorTests()
+	public override void Dispose()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
 		Environment.SetEnvironmentVariable("ELVAVEL_MAP", null);
-		Directory.Delete(dataDir, true);
+		base.Dispose();
 	}
 
 	static void Start(string savedMap = null)

@@ -6,21 +6,9 @@ using UnityEngine;
 using Xunit;
 
 // Issue 14: the roguelike as the player starts it (seeded), driven by keys and clicks; then the rules it rests on.
-public class ElvavelSceneTests : IDisposable
+public class ElvavelSceneTests : SceneTest
 {
-	readonly string dataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "elvavel-" + Guid.NewGuid().ToString("N"));
-
-	public ElvavelSceneTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Directory.Delete(dataDir, true);
-	}
+	public ElvavelSceneTests() : base("elvavel-", offline: false, quiet: false) { }
 
 	// The scene started with Random seeded before its first frame, which generates the cave.
 	static void Start(int seed = 1)

@@ -1,26 +1,12 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // Issue 9: the Main scene, built as the player builds it, reaches the party screen with the castle and its knight,
 // offline and online; a second start finds the same save.
-public class MainSceneTests : IDisposable
+public class MainSceneTests : SceneTest
 {
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "main-scene-" + Guid.NewGuid().ToString("N"));
-
-	public MainSceneTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Directory.Delete(dataDir, true);
-	}
+	public MainSceneTests() : base("main-scene-", offline: false, quiet: false) { }
 
 	static PartyScreen Start()
 	{

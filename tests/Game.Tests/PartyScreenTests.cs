@@ -7,7 +7,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 // Issue 10: the party screen's jobs, each played through the Main scene as the player plays it.
-public class PartyScreenTests : IDisposable
+public class PartyScreenTests : SceneTest
 {
 	static readonly string Knight = GameContants.HeroClass.Knight.Value;
 	static readonly string Thief = GameContants.HeroClass.Thief.Value;
@@ -19,43 +19,12 @@ public class PartyScreenTests : IDisposable
 	static readonly string Ring = GameContants.EquipmentSubType.Ring.Value;
 	static readonly string HeroPool = GameContants.PartyUpgrade.HeroPool.Value;
 
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "party-screen-" + Guid.NewGuid().ToString("N"));
-	StringWriter screen = new StringWriter();
-
-	public PartyScreenTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-		Debug.Quiet = true;
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Debug.Quiet = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Directory.Delete(dataDir, true);
-	}
+	public PartyScreenTests() : base("party-screen-") { }
 
 	static NewSavedGame Game { get { return GameDataManager.Instance.GetNewSavedGame(); } }
 	static SavedInventory Inventory { get { return GameDataManager.Instance.GetSavedInventory(); } }
 	static PartyScreen Party { get { return GameManager.Instance.GetCurrentScreen<PartyScreen>(); } }
 	static Hero[] CastleHeroes { get { return GameManager.Instance.GetCastle().GetComponentsInChildren<Hero>(true); } }
-
-	// The player's input lines; each must run without an error. Returns what the screen showed.
-	string Play(params string[] lines)
-	{
-		screen = new StringWriter();
-		foreach (string line in lines.SelectMany(l => l.Split('\n')))
-		{
-			Assert.True(Player.Execute(line, screen));
-		}
-		string shown = screen.ToString();
-		Assert.Empty(Engine.Errors);
-		Assert.False(shown.Contains("error:") || shown.Contains("not clickable"), shown);
-		return shown;
-	}
 
 	// A new game on the party screen, its first tutorial skipped; a set-up changes the save as earlier play
 	// would have, and the game starts again on it.

@@ -1,22 +1,13 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 using Attribute = Elvavel.Attribute;
 
 // Issue 2: the project's own rules that the jobs rest on: unit stats by type and level, the critical roll,
 // and Elvavel's attribute arithmetic.
-public class RulesTests : IDisposable
+public class RulesTests : SceneTest
 {
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-	}
+	public RulesTests() : base("rules-", offline: false, quiet: false, dataSubfolder: null, dataDirMayBeMissing: true) { }
 
 	[Fact]
 	public void StatsFollowTheUnitTypeLevelAndUniverse()

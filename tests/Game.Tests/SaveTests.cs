@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 // The save through GameDataManager: a restart, a cloud save string and the next universe.
-public class SaveTests : IDisposable
+public class SaveTests : TestData
 {
 	static readonly string Knight = GameContants.HeroClass.Knight.Value;
 	static readonly string Thief = GameContants.HeroClass.Thief.Value;
@@ -13,11 +13,6 @@ public class SaveTests : IDisposable
 	static readonly string Weapon = GameContants.EquipmentType.Weapon.Value;
 	static readonly string FirstBoss = GameContants.Boss.Level100.Value;
 	static readonly string FirstTutorial = GameContants.Tutorial.MerchantMeetsKnight.Value;
-
-	public void Dispose()
-	{
-		TestData.Done();
-	}
 
 	[Fact]
 	public void RestartKeepsGoldHeroLevelsPartyAndInventory()
@@ -116,8 +111,9 @@ public class SaveTests : IDisposable
 	}
 }
 
-// What a start of the game does for the save, without the screens, in a data folder of the tests.
-internal static class TestData
+// What a start of the game does for the save, without the screens, in a data folder of the tests; the test classes
+// that use it derive from it, and after each test their data folders go.
+public abstract class TestData : IDisposable
 {
 	static readonly string Original = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
 	static readonly string Folders = Path.Combine(Path.GetTempPath(), "game-save-tests");
@@ -131,7 +127,7 @@ internal static class TestData
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", folder);
 	}
 
-	public static void Done()
+	public void Dispose()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Original);
 		if (Directory.Exists(Folders)) Directory.Delete(Folders, true);

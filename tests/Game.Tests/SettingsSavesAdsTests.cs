@@ -9,26 +9,9 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 // Issue 12: restart, settings, cloud saves, rating, offline gold, ads and analytics, through the Main scene as the player builds it.
-public class SettingsSavesAdsTests : IDisposable
+public class SettingsSavesAdsTests : SceneTest
 {
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "settings-saves-ads-" + Guid.NewGuid().ToString("N"));
-	readonly StringWriter screen = new StringWriter();
-
-	public SettingsSavesAdsTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(dataDir, "a"));
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-		Debug.Quiet = true;
-	}
-
-	public void Dispose()
-	{
-		Engine.Reset();
-		Debug.Quiet = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		Directory.Delete(dataDir, true);
-	}
+	public SettingsSavesAdsTests() : base("settings-saves-ads-", dataSubfolder: "a") { }
 
 	static NewSavedGame Game
 	{
@@ -38,26 +21,6 @@ public class SettingsSavesAdsTests : IDisposable
 	static PartyScreen Party
 	{
 		get { return GameManager.Instance.GetCurrentScreen<PartyScreen>(); }
-	}
-
-	// Runs player commands; none may fail, log an error or throw.
-	void Play(params string[] lines)
-	{
-		foreach (string line in lines)
-		{
-			Assert.True(Player.Execute(line, screen));
-		}
-		Assert.DoesNotContain("error:", screen.ToString());
-		Assert.DoesNotContain("not clickable", screen.ToString());
-		Assert.Empty(Engine.Errors);
-	}
-
-	// The screen as `show` prints it.
-	string Show()
-	{
-		StringWriter output = new StringWriter();
-		Player.Show(output);
-		return output.ToString();
 	}
 
 	// Starts the program on the data folder; a new save skips the first tutorial, and `prepare` may set the save

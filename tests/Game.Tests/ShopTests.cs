@@ -7,28 +7,15 @@ using Heyzap;
 using Xunit;
 
 // Issue 11: the shop and economy jobs, played from the Main scene as the player builds it.
-public class ShopTests : IDisposable
+public class ShopTests : SceneTest
 {
 	static readonly string Weapon = GameContants.EquipmentType.Weapon.Value;
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "shop-" + Guid.NewGuid().ToString("N"));
 
-	public ShopTests()
-	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		Debug.Quiet = true;
-	}
+	public ShopTests() : base("shop-", offline: false, dataDirMayBeMissing: true) { }
 
-	public void Dispose()
-	{
-		Engine.Reset();
-		Debug.Quiet = false;
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", null);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
-		if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-	}
-
-	// The player's input; what the player answers, which must hold no error.
-	static string Play(params string[] lines)
+	// The player's input; what the player answers, which must hold no error (unlike SceneTest's, "not clickable"
+	// may show: a test looks for it).
+	new static string Play(params string[] lines)
 	{
 		StringWriter answer = new StringWriter();
 		foreach (string line in lines)
@@ -38,13 +25,6 @@ public class ShopTests : IDisposable
 		Assert.DoesNotContain("error:", answer.ToString());
 		Assert.Empty(Engine.Errors);
 		return answer.ToString();
-	}
-
-	static string Screen()
-	{
-		StringWriter screen = new StringWriter();
-		Player.Show(screen);
-		return screen.ToString();
 	}
 
 	// The game started on this data folder, at the party screen with the first tutorial skipped.
@@ -80,8 +60,8 @@ public class ShopTests : IDisposable
 		SavedInventory.SavedEquipment sword = Assert.Single(Inventory.inventory);
 		Assert.Equal(("sword_nm_2", 1), (sword.equipmentKey, sword.equipmentRank));
 		Assert.NotEmpty(sword.enchantedStatBonuses);
-		Assert.Contains("Name \"" + sword.equipmentName + "\"", Screen());
-		Assert.Contains("Normal \"Attack Damage: 78 ~ 85\"", Screen());	// 28.4 and 30.8 times 2^1.45
+		Assert.Contains("Name \"" + sword.equipmentName + "\"", Show());
+		Assert.Contains("Normal \"Attack Damage: 78 ~ 85\"", Show());	// 28.4 and 30.8 times 2^1.45
 
 		// not enough gems opens the gem shop; with them, the gems pay
 		Play("call EquipmentShopPanel.OpenChestAgain", "call EquipmentShopPanel.OpenMysteriousChest false", "wait 1");

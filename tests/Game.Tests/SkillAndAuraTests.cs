@@ -1,18 +1,12 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // A hero skill entry read as the skill panels read it, and AuraManager's lookup of a class's aura.
-public class SkillAndAuraTests : IDisposable
+public class SkillAndAuraTests : TestData
 {
 	static readonly string Thief = GameContants.HeroClass.Thief.Value;
-
-	public void Dispose()
-	{
-		TestData.Done();
-	}
 
 	[Fact]
 	public void ThiefSkillLevelsAndValuesFollowTheSave()
