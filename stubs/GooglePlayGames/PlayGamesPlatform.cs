@@ -16,7 +16,6 @@ namespace GooglePlayGames
         public static bool DebugLogEnabled { get; set; }
 
         private static PlayGamesPlatform instance;
-        private static bool hooked;
 
         private readonly LocalUser user = new LocalUser();
         private readonly SavedGameClient savedGame = new SavedGameClient();
@@ -27,7 +26,6 @@ namespace GooglePlayGames
             {
                 if (instance == null)
                 {
-                    Hook();
                     instance = new PlayGamesPlatform();
                 }
                 return instance;
@@ -36,7 +34,6 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Hook();
             instance = new PlayGamesPlatform();
         }
 
@@ -67,27 +64,20 @@ namespace GooglePlayGames
             });
         }
 
-        /// <summary>Runs the action on a later frame (Engine.Later); the first use hooks the reset of this stand-in's state.</summary>
-        internal static void Later(Action action)
+        // This stand-in's state is cleared at each Engine.Reset.
+        static PlayGamesPlatform()
         {
-            Hook();
-            Engine.Later(action);
+            Engine.Resetting += OnResetting;
         }
 
-        private static void Hook()
+        /// <summary>Runs the action on a later frame, as the service would answer.</summary>
+        internal static void Later(Action action)
         {
-            if (hooked)
-            {
-                return;
-            }
-            hooked = true;
-            Engine.Resetting += OnResetting;
+            Engine.Later(action);
         }
 
         private static void OnResetting()
         {
-            Engine.Resetting -= OnResetting;
-            hooked = false;
             instance = null;
             Social.Active = null;
             FailSignInForTest = false;

@@ -13,11 +13,9 @@ namespace Heyzap
         public static readonly List<string> Calls = new List<string>();
 
         internal static bool started;
-        private static bool hooked;
 
         public static void Start(string publisherKey, int options)
         {
-            Hook();
             started = true;
             Engine.Log("heyzap: start");
         }
@@ -29,32 +27,24 @@ namespace Heyzap
 
         internal static void Record(string call)
         {
-            Hook();
             Calls.Add(call);
             Engine.Log("heyzap: " + call);
         }
 
-        /// <summary>Runs the action on a later frame (Engine.Later); the first use hooks the reset of this stand-in's state.</summary>
-        internal static void Later(Action action)
+        // This stand-in's state is cleared at each Engine.Reset.
+        static HeyzapAds()
         {
-            Hook();
-            Engine.Later(action);
+            Engine.Resetting += OnResetting;
         }
 
-        private static void Hook()
+        /// <summary>Runs the action on a later frame, as the service would answer.</summary>
+        internal static void Later(Action action)
         {
-            if (hooked)
-            {
-                return;
-            }
-            hooked = true;
-            Engine.Resetting += OnResetting;
+            Engine.Later(action);
         }
 
         private static void OnResetting()
         {
-            Engine.Resetting -= OnResetting;
-            hooked = false;
             Calls.Clear();
             started = false;
             HZBannerAd.listener = null;

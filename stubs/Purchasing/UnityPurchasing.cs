@@ -10,7 +10,6 @@ namespace UnityEngine.Purchasing
         public static bool FailInitializationForTest;
 
         private static bool payNextPurchase;
-        private static bool hooked;
 
         public static void ClearTransactionLog()
         {
@@ -44,7 +43,6 @@ namespace UnityEngine.Purchasing
         /// <summary>For tests only: the next InitiatePurchase is paid, so ProcessPurchase is called instead of OnPurchaseFailed.</summary>
         public static void CompleteNextPurchaseForTest()
         {
-            Hook();
             payNextPurchase = true;
         }
 
@@ -67,27 +65,20 @@ namespace UnityEngine.Purchasing
             });
         }
 
-        /// <summary>Runs the action on a later frame (Engine.Later); the first use hooks the reset of this stand-in's state.</summary>
-        internal static void Later(Action action)
+        // This stand-in's state is cleared at each Engine.Reset.
+        static UnityPurchasing()
         {
-            Hook();
-            Engine.Later(action);
+            Engine.Resetting += OnResetting;
         }
 
-        private static void Hook()
+        /// <summary>Runs the action on a later frame, as the service would answer.</summary>
+        internal static void Later(Action action)
         {
-            if (hooked)
-            {
-                return;
-            }
-            hooked = true;
-            Engine.Resetting += OnResetting;
+            Engine.Later(action);
         }
 
         private static void OnResetting()
         {
-            Engine.Resetting -= OnResetting;
-            hooked = false;
             payNextPurchase = false;
             FailInitializationForTest = false;
         }
