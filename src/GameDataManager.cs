@@ -205,12 +205,10 @@ public class GameDataManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// The preset of the current floor, in GameplayManager's blocks: floors 1-19 give 0, 20-39
-    /// give 1 and so on, 80-99 and every hundredth floor give 4.
+    /// The preset of the current floor, chosen as the gameplay chooses it.
     /// </summary>
     public DungeonPreset GetDungeonCurrentDungeonPreset() {
-        int floor = newSavedGame.GetCurrentFloor() % 100;
-        return dungeonPresets[floor == 0 ? 4 : floor / 20];
+        return dungeonPresets[GameplayManager.GetDungeonPresetIndex()];
     }
 
     public HeroSkillUpgradeList GetHeroSkillUpgrade(string heroClass) {

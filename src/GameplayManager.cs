@@ -338,7 +338,7 @@ public class GameplayManager : MonoBehaviour {
 	/// give 1, 40-59 give 2, 60-79 give 3, 80-99 give 4. Every hundredth floor uses preset 4, so
 	/// dungeonPresets needs at least five entries.
 	/// </summary>
-	private int GetDungeonPresetIndex() {
+	public static int GetDungeonPresetIndex() {
 		int floor = GameDataManager.Instance.GetNewSavedGame ().GetCurrentFloor ();
 
 		if (floor % 100 == 0) {
