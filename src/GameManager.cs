@@ -348,6 +348,8 @@ public class GameManager : MonoBehaviour {
     /// Start has run.
     /// </summary>
     public void StartPartyLoadingScreenFromNextUniverse() {
+        GameDataManager.Instance.GetNewSavedGame().ResetPartySlot();
+
         // This call is made without a null check, unlike the checks inside the callback.
         currentCastleBuilder.Stop();
 

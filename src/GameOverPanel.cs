@@ -97,12 +97,24 @@ public class GameOverPanel : MonoBehaviour
         long bonusGold = GameDataManager.Instance.GetNewSavedGame().GetBonusGold();
         // Shows base gold followed by the bonus in green, for example "120(+30)".
         earnedGoldText.text = string.Format("{0}<color=#00FF00>(+{1})</color>", GameContants.NumberToString(earnedGold), GameContants.NumberToString(bonusGold));
+        earnedMoreGoldText.text = GameContants.NumberToString(GameContants.GetFinalGoldBonusFromVideo(earnedGold));
     }
 
     public void DoubleGold() {
+        MonetizationManager.Instance.ShowRewardVideo(delegate (string adState, string adTag) {
+            if (adState.Equals("incentivized_result_complete")) {
+                AddDoubleGold();
+            }
+        });
     }
 
     private void AddDoubleGold() {
+        NewSavedGame saveGame = GameDataManager.Instance.GetNewSavedGame();
+        saveGame.ModifyBonusGold(GameContants.GetFinalGoldBonusFromVideo(saveGame.GetEarnedGold()));
+        AnalyticHelper.TrackWatchGameOverVideo(saveGame.GetCurrentFloor(), saveGame.currentUniverse);
+
+        UpdateSummary();
+        earnedMoreGoldButton.SetActive(false);
     }
 
     public void QuitGameplay() {

@@ -85,7 +85,7 @@ public class Hero : Unit {
 		float max = currentStats.health.Max;
 		// Health starts full only after all stat sources are added, so the maximum includes
 		// artifact bonuses.
-		currentStats.health.Set(max, max);
+		currentStats.health.SetCurrent(max);
 
 		hasFreeBuff = GameDataManager.Instance.GetNewSavedGame().IsFreeBuffAvailable();
 		freeBuffEffect.SetActive(hasFreeBuff);

@@ -591,7 +591,7 @@ public class NewSavedGame : NewSavedGame.ILearningSkillProcess
             return partyUpgradeLevels[type];
         }
 
-        return -1;
+        return 0;
     }
 
     public void LevelUpUpgrade(string type)

@@ -13,19 +13,20 @@ public class OgreAttack : Attack
     [SerializeField]
     public GameObject stompFX;
     private int maxAttackCount = 3;
+    private int ayo;
     [SerializeField]
     public string soundFXStunImpact;
     public override void AttackTarget(List<Unit> targets)
     {
         base.AttackTarget(targets);
 
-        // attackCount is raised by Attack.AttackTarget and again by each normal hit, and a stun resets
-        // it to 0. With maxAttackCount 3, normal hits and stuns then take turns.
-        if (attackCount >= maxAttackCount)
+        // ayo counts normal hits since the last stun. With maxAttackCount 3, three normal hits are
+        // followed by one stun, and then the count starts again from 0.
+        if (ayo >= maxAttackCount)
         {
             performStunAttack();
         }
-        else if (attackCount < maxAttackCount)
+        else if (ayo < maxAttackCount)
         {
             performNormalAttack();
         }
@@ -37,7 +38,7 @@ public class OgreAttack : Attack
 
     private void performNormalAttack()
     {
-        attackCount++;
+        ayo++;
 
         attacking = true;
 
@@ -86,8 +87,8 @@ public class OgreAttack : Attack
 
     private void performStunAttack()
     {
-        // The count resets here, so the next turn is a normal attack again.
-        attackCount = 0;
+        // The count resets here, so the next three turns are normal attacks again.
+        ayo = 0;
         moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
         Unit target = PickTarget(GameplayManager.Instance.heroes.Cast<Unit>().ToList());
 

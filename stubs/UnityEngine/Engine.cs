@@ -203,7 +203,8 @@ namespace UnityEngine
 			}
 		}
 
-		// After a change of active state or parent: Awake and OnEnable for scripts that became active, OnDisable
+		// After a change of active state or parent: Awake, OnApplicationPause(false) just after it (as Unity sends it
+		// at each script's start) and OnEnable for scripts that became active, OnDisable
 		// (and their coroutines stopped) for those that did not stay active.
 		internal static void Refresh(GameObject go)
 		{
@@ -220,6 +221,7 @@ namespace UnityEngine
 			{
 				mb.awoken = true;
 				Send(mb, "Awake");
+				Send(mb, "OnApplicationPause", false);
 			}
 			bool live = !mb.destroyed && go.Live;
 			bool on = live && mb.m_enabled;

@@ -237,6 +237,8 @@ public class DungeonRunTests : SceneTest
 		Monster monster = Gameplay.monsters[0];
 		List<Hero> heroes = Gameplay.heroes.ToList();
 		bool drained = false;
+		List<TextMesh> ogreHits = new List<TextMesh>();   // the Ogre's hits in turn, no miss among them
+		heroes.ForEach(h => h.currentStats.evasionChance.Set(0, 0));
 		Func<bool> attack = prefab.Split('/')[1] switch
 		{
 			"Skeleton" or "DarkMage" or "GoblinArcher" => () => heroes.Any(Hit),
@@ -244,12 +246,17 @@ public class DungeonRunTests : SceneTest
 			"RedDemon" => () => heroes.All(h => Hit(h) && h.currentStats.health.Current < h.currentStats.health.Max),
 			"Beholder" => () => heroes.Any(h => !h.CanPerform() && h.GetComponent<_2dxFX_StoneFX>() != null),
 			"Minotaur" => () => heroes.Any(h => h.currentStats.minAttack.Percentage < 0),
-			"Ogre" => () => heroes.Any(h => !h.CanPerform() && Numbers(h).Any(n => IsDamage(n)
-				&& int.Parse(n.text) <= 0.15f * monster.currentStats.maxAttack.Max)),
+			"Ogre" => () => (ogreHits = ogreHits.Union(heroes.SelectMany(Numbers).Where(IsDamage)).ToList()).Count >= 4,
 			"VampireLord" => () => (drained |= Numbers(monster).Any(IsHeal)) && !Numbers(monster).Any() && heroes.Any(Hit),
 			_ => null
 		};
 		Assert.True(RunUntil(attack, 60f));
+		if (ogreHits.Count > 0)
+		{
+			// three normal hits, then a stun with 15% of a hit
+			Assert.Equal(new[] { false, false, false, true }, ogreHits.Take(4).Select(n => int.Parse(n.text) <= 0.15f * monster.currentStats.maxAttack.Max));
+			Assert.Contains(heroes, h => !h.CanPerform());
+		}
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -358,6 +365,33 @@ public class DungeonRunTests : SceneTest
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<PartyScreen>());
 		Assert.True(GameplayManager.Instance == null);
 		Assert.Contains("Gold \"" + GameContants.NumberToString(gold) + "\"", Show());
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void AVideoWatchedAtTheGameOverAddsItsShareOfTheRunsGoldOnce()
+	{
+		Party(1, "KNIGHT");
+		Save.FinishTutorial(GameContants.Tutorial.UpgradeHero.Value);
+		Save.partyUpgradeLevels[GameContants.PartyUpgrade.GoldBonus.Value] = 1;
+		StartAt(5);
+		Assert.True(RunUntil(() => Screen.gameOverPanel.gameObject.activeSelf, 120f));
+		Play("wait 1");
+		long earned = Save.GetEarnedGold(), bonus = Save.GetBonusGold(), video = GameContants.GetFinalGoldBonusFromVideo(earned);
+		Assert.True(bonus > 0 && video > 0);
+		Assert.Contains("earnedMoreGoldText \"" + GameContants.NumberToString(video) + "\"", Show());
+
+		long gold = Save.GetGold();
+		Play("call GameOverPanel.DoubleGold", "wait 1");
+		string shown = Show();
+		Assert.Contains("earnedGoldText \"" + GameContants.NumberToString(earned) + "<color=#00FF00>(+" + GameContants.NumberToString(bonus + video) + ")</color>\"", shown);
+		Assert.Contains("HZIncentivizedAd.Show", Heyzap.HeyzapAds.Calls);
+		Assert.False(Screen.gameOverPanel.earnedMoreGoldButton.activeSelf);
+		var watched = UnityEngine.Analytics.Analytics.Events.Single(e => e.name == "WATCH_VIDEO_FOR_GAME_OVER").parameters;
+		Assert.Equal(new object[] { Save.GetCurrentFloor(), 1 }, new[] { watched["DUNGEON_FLOOR"], watched["UNIVERSE"] });
+
+		Play("call GameOverPanel.QuitGameplay", "wait 6");
+		Assert.Equal(gold + bonus + video, (long) JObject.Parse(File.ReadAllText(Path.Combine(dataDir, "NewSavedGame.json")))["gold"]);
 		Assert.Empty(Engine.Errors);
 	}
 

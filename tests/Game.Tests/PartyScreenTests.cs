@@ -369,9 +369,10 @@ public class PartyScreenTests : SceneTest
 		Assert.Equal(0, Game.GetGold());
 		SavedInventory.SavedEquipment kept = Assert.Single(Inventory.inventory);
 		Assert.Equal("sword_lg_1", kept.equipmentKey);
+		Assert.Equal(GameContants.HeroClass.None.Value, Game.GetHeroClassFromPartyIndex(0));
 
-		Play("tap WarpGate", "wait 1", "call PartyScreen.ShowPromptHeroPanel 0", "wait 1", "call PromptPlayPanel.ShowInventoryPanel Weapon", "wait 1",
-			"click Inventory/Slots/Slot1", "wait 1", "click EquipmentDetail/Equip", "wait 1");
+		// the party is empty again; the knight hired anew takes up the kept sword
+		Play("tap Knight(Clone)", "wait 1", "call HirePanel.Hire", "wait 1");
 		Assert.Equal(kept.id, Inventory.GetPartyMemberEquipment(0).equipments[Weapon]);
 		Assert.True(kept.isEquiped);
 	}

@@ -27,6 +27,15 @@ public class RulesTests : SceneTest
 		Assert.Equal(49.5f, monster.health.Max, 0);
 		// an unknown type keeps the base stats
 		Assert.Equal(Stats.CreateBasedStats().health.Max, UnitStatsGenerator.GetStatsForUnit("NOBODY", 5).health.Max);
+
+		// a hero starts full, at its health raised once by an artifact's +10%
+		GameDataManager.Instance.GetNewSavedGame().UnlockArtifact(GameContants.GetBossList()[0], 1);
+		Hero raised = UnityEngine.Object.Instantiate(GameDataManager.Instance.GetHeroPrefab(GameContants.HeroClass.Thief.Value));
+		raised.Init(10, new Stats());
+		Attribute health = UnitStatsGenerator.GetStatsForUnit(GameContants.HeroClass.Thief.Value, 10).health;
+		health.ModifyPercentage(10);
+		Assert.Equal(health.Max, raised.currentStats.health.Max);
+		Assert.Equal(raised.currentStats.health.Max, raised.currentStats.health.Current);
 	}
 
 	[Fact]

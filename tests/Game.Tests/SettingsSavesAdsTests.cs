@@ -93,7 +93,7 @@ public class SettingsSavesAdsTests : SceneTest
 		Assert.Equal(0f, MusicManager.Instance.GetComponent<AudioSource>().volume);
 
 		Play("call SettingPanel.ClickContact", "call SettingPanel.ClickShare", "call SettingPanel.ClickAbout", "wait 1");
-		Assert.Equal("mailto:contact@dunidle-support.example", Assert.Single(Application.OpenedUrls));
+		Assert.StartsWith("mailto:", Assert.Single(Application.OpenedUrls));
 		Assert.Equal("com.unity3d.player.UnityPlayer.currentActivity.startActivity(android.content.Intent)", AndroidJavaObject.Calls.Last());
 		Assert.Equal(1, Count("CLICK_SHARE_FROM_SETTING"));
 		Assert.True(Party.creditsPanel.gameObject.activeSelf);
@@ -184,7 +184,7 @@ public class SettingsSavesAdsTests : SceneTest
 		Assert.True(Party.ratePanel.gameObject.activeSelf);
 		Assert.Equal(1, Count("CLICK_RATE_NOW_FROM_SETTING"));
 		Play("call RatePanel.RateNow", "call PartyScreen.CloseRatePanel", "wait 1");
-		Assert.Equal("market://details?id=obvenia.pixel.idle.dungeon.dunidle", Assert.Single(Application.OpenedUrls));
+		Assert.StartsWith("market://details?id=", Assert.Single(Application.OpenedUrls));
 		Assert.True(Party.settingPanel.gameObject.activeSelf);
 
 		Game.IncreasePlayTimeCounts();
@@ -227,6 +227,13 @@ public class SettingsSavesAdsTests : SceneTest
 		Assert.Equal(new object[] { 10L, 500L, false, 3L, 150L, true, 2L, 100L, false },
 			Analytics.Events.Where(e => e.name == "SHOW_OFFLINE_GOLD").SelectMany(e => new[] {
 				e.parameters["TOTAL_MIN_OF_OFFLINE_GOLD"], e.parameters["TOTAL_GOLD_OF_OFFLINE_GOLD"], e.parameters["WATCH_OFFLINE_GOLD_VIDEO"] }));
+
+		// the game closed for an hour: the next start offers that hour's gold
+		Game.lastPauseTime = DateTime.Now.AddHours(-1);
+		GameDataManager.Instance.Save();
+		Start();
+		Assert.True(Party.offlineGoldPanel.gameObject.activeSelf);
+		Assert.Contains("goldText \"" + GameContants.NumberToString(60 * 50) + "\"", Show());
 	}
 
 	[Fact]

@@ -272,6 +272,7 @@ public class ShopTests : SceneTest
 		UpgradePanel mastery = Party.masteryUpgradePanel;
 		Assert.True(mastery.gameObject.activeSelf);
 		Assert.False(mastery.upgradeIAPButton.gameObject.activeSelf);
+		Assert.Equal("Increase Physical Damage (LV.0)", mastery.upgradeItemDescriptionText.text);
 
 		Play("call UpgradePanel.LevelUpGoldButton", "call UpgradePanel.LevelUpGoldButton");
 		Assert.Equal(2, game.GetUpgradeLevel(GameContants.MasteryUpgrade.PhysicalDamage.Value));
