@@ -237,8 +237,12 @@ public class DungeonRunTests : SceneTest
 		Monster monster = Gameplay.monsters[0];
 		List<Hero> heroes = Gameplay.heroes.ToList();
 		bool drained = false;
+		bool ogre = prefab == "MiniBosses/Ogre";
 		List<TextMesh> ogreHits = new List<TextMesh>();   // the Ogre's hits in turn, no miss among them
-		heroes.ForEach(h => h.currentStats.evasionChance.Set(0, 0));
+		if (ogre)
+		{
+			heroes.ForEach(h => h.currentStats.evasionChance.Set(0, 0));
+		}
 		Func<bool> attack = prefab.Split('/')[1] switch
 		{
 			"Skeleton" or "DarkMage" or "GoblinArcher" => () => heroes.Any(Hit),
@@ -251,7 +255,7 @@ public class DungeonRunTests : SceneTest
 			_ => null
 		};
 		Assert.True(RunUntil(attack, 60f));
-		if (ogreHits.Count > 0)
+		if (ogre)
 		{
 			// three normal hits, then a stun with 15% of a hit
 			Assert.Equal(new[] { false, false, false, true }, ogreHits.Take(4).Select(n => int.Parse(n.text) <= 0.15f * monster.currentStats.maxAttack.Max));
