@@ -52,10 +52,14 @@ public class ChestPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Reopens with the last key. Unlike Show(string), it does not kill a running hide tween.
+    /// Reopens with the last key. Like Show(string), it kills a running hide tween.
     /// </summary>
     public void Show()
     {
+        if (hideSeq != null && hideSeq.IsPlaying())
+        {
+            hideSeq.Kill();
+        }
         SoundManager.Instance.PlayOpenWindowSound();
         gameObject.SetActive(true);
         bool isRing = IsRing();
@@ -67,10 +71,10 @@ public class ChestPanel : MonoBehaviour
 
     public void Hide()
     {
-        panel.DOAnchorPosY(-1450f, GameContants.Values.PANEL_MOVE_DOWN_TIME).OnComplete(() =>
+        hideSeq = DOTween.Sequence().Append(panel.DOAnchorPosY(-1450f, GameContants.Values.PANEL_MOVE_DOWN_TIME).OnComplete(() =>
         {
             gameObject.SetActive(false);
-        });
+        }));
     }
 
     public int GetCurrentMysteriousChestRank()

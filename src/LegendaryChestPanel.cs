@@ -20,8 +20,8 @@ public class LegendaryChestPanel : MonoBehaviour
 		openText.text = $"Open - {GameContants.Values.LEGENDARY_CHEST_PRICE}";
 		descriptionText.text = $"Get Random\nlegendary {equipmentType}";
 
-		// Only activates the object; there is no slide-in tween, unlike Hide.
 		gameObject.SetActive(true);
+		panel.DOAnchorPosY(0, GameContants.Values.PANEL_MOVE_UP_TIME);
 	}
 
 	public void Hide()

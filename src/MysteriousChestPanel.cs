@@ -56,6 +56,8 @@ public class MysteriousChestPanel : MonoBehaviour
         this.equipmentType = equipmentType;
 
         UpdateData();
+        gameObject.SetActive(true);
+        panel.DOAnchorPosY(0, GameContants.Values.PANEL_MOVE_UP_TIME);
     }
 
     public void Hide()

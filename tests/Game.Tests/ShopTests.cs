@@ -304,4 +304,27 @@ public class ShopTests : SceneTest
 		Assert.False(shop.gameObject.activeSelf);
 		Assert.NotEqual(at, GameplayManager.Instance.heroes.Select(h => h.transform.position));
 	}
+
+	[Fact]
+	public void ChestPanelsReopenedAfterAHideShowAgain()
+	{
+		NewSavedGame game = Start();
+		game.ModifyGold(1000000);
+		ChestPanel chest = Party.equipmentShopPanel.chestPanel;
+		// reopened before the slide-down ends, with a key and without
+		Play("tap Merchant", "call PartyScreen.ShowEquipmentShopPanel", "call EquipmentShopPanel.ShowShopPanel Sword", "wait 1",
+			"call EquipmentShopPanel.HideShopPanel", "call EquipmentShopPanel.ShowShopPanel Sword", "wait 1");
+		Assert.True(chest.gameObject.activeSelf);
+		Play("call EquipmentShopPanel.OpenMysteriousChest true", "call EquipmentShopPanel.CloseChestEquipmentDetailPanel", "wait 1");
+		Assert.True(chest.gameObject.activeSelf);
+
+		// the shop panel's chest panels, closed and opened again as its buttons would
+		Party.equipmentShopPanel.shopPanel.Show("Sword");
+		Play("call ShopPanel.ShowMysteriousChestPanel", "call ShopPanel.CloseMysteriousChestPanel", "wait 1", "call ShopPanel.ShowMysteriousChestPanel",
+			"call ShopPanel.ShowLegendaryChestPanel", "call ShopPanel.CloseLegendaryChestPanel", "wait 1", "call ShopPanel.ShowLegendaryChestPanel", "wait 1");
+		Assert.True(chest.mysteriousChestPanel.gameObject.activeSelf);
+		Assert.Equal(0f, chest.mysteriousChestPanel.panel.anchoredPosition.y);
+		Assert.True(chest.legendarychestPanel.gameObject.activeSelf);
+		Assert.Equal(0f, chest.legendarychestPanel.panel.anchoredPosition.y);
+	}
 }
