@@ -129,13 +129,9 @@ public class InventoryPanel : MonoBehaviour
 		}
 
 		Debug.Log("inventory: " + savedEquipments.Count);
-		// When the count is 0, maxPage keeps its old value from the last show.
-		if (savedEquipments.Count > 0)
-		{
-			// Rounds up to whole pages of 15. For example, 31 items give 31/15 = 2, remainder 1,
-			// so 3 pages; 30 items stay at 2; 0 to 15 items give 1.
-			maxPage = savedEquipments.Count / 15;
-		}
+		// Rounds up to whole pages of 15. For example, 31 items give 31/15 = 2, remainder 1,
+		// so 3 pages; 30 items stay at 2; 0 to 15 items give 1.
+		maxPage = savedEquipments.Count / 15;
 
 		if (maxPage > 0)
 		{
@@ -149,6 +145,8 @@ public class InventoryPanel : MonoBehaviour
 			maxPage++;
 		}
 
+		// A list shorter than the page kept from the last show goes back to its last page.
+		currentPage = Mathf.Min(currentPage, maxPage - 1);
 		pageText.text = $"{currentPage + 1}/{maxPage}";
 		UpdatePageButton();
 		UpdateInventory();

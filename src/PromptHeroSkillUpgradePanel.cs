@@ -138,6 +138,7 @@ public class PromptHeroSkillUpgradePanel : MonoBehaviour {
     /// </summary>
     void UpdateLearningTimePrcess(HeroSkillUpgrade heroSkillUpgrade)
     {
+        upgradeGoldButton.gameObject.SetActive(heroSkillUpgrade.IsLevelMax() == false);
         if (heroSkillUpgrade.IsLevelMax() == false)
         {
             NewSavedGame.LearningSkillProcess learningSkillProcess = heroSkillUpgrade.GetLearningSkillProcess();

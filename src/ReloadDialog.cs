@@ -29,8 +29,7 @@ public class ReloadDialog : MonoBehaviour {
         dialogPanel.DOAnchorPosY(-60, GameContants.Values.PANEL_MOVE_UP_TIME);
         var newSavedGame = GameDataManager.Instance.GetNewSavedGame();
         int price = GameContants.GetReloadPrice(newSavedGame.GetReloadCount(), newSavedGame.GetCurrentFloor());
-        // Strictly less than: gold exactly equal to the price leaves Yes disabled.
-        yesButton.interactable = price < (newSavedGame.GetGold());
+        yesButton.interactable = price <= (newSavedGame.GetGold());
         costText.text       = string.Format("{0}", GameContants.NumberToString(price));
     }
 

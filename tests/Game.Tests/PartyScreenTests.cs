@@ -250,6 +250,15 @@ public class PartyScreenTests : SceneTest
 		shown = Play("click SkillPanel/Learn", "wait 1", "show");
 		Assert.Equal(1, Game.GetHeroSkillLevel(Knight, 0));
 		Assert.Contains("Name \"Iron Body\\n(2/10)\"", shown);
+
+		// the last level claimed: no button is left to level the skill up again
+		Game.heroSkillUpgrades[Knight][0] = 8;
+		Play("call PromptHeroPanel.CloseSkillPanel", "wait 1", "call PromptHeroPanel.ShowSkillPanel", "wait 1", "click SkillPanel/Learn", "wait 1");
+		Game.learningSkillProcesses.Single().finishTime = DateTime.Now;
+		shown = Play("wait 2", "click SkillPanel/Learn", "wait 1", "show");
+		Assert.Equal(9, Game.GetHeroSkillLevel(Knight, 0));
+		Assert.Contains("Name \"Iron Body\\n(10/10)\"", shown);
+		Assert.False(Party.promptPlayPanel.promptHeroPanel.skillPanel.upgradeGoldButton.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -263,10 +272,10 @@ public class PartyScreenTests : SceneTest
 			game.UnlockHero(Priest);
 			game.partyUpgradeLevels[HeroPool] = 3;
 		});
-		// the gold must be more than the price
+		// gold equal to the price is enough
 		string shown = Play("call PartyScreen.ShowReloadPanel", "wait 1", "show");
 		Assert.Contains("costText \"" + price + "\"", shown);
-		Assert.False(Party.reloadDialog.yesButton.interactable);
+		Assert.True(Party.reloadDialog.yesButton.interactable);
 
 		Play("call PartyScreen.CloseReloadPanel", "wait 1", "call PartyScreen.Gold", "call PartyScreen.ShowReloadPanel", "wait 1");
 		Assert.True(Party.reloadDialog.yesButton.interactable);
@@ -409,5 +418,23 @@ public class PartyScreenTests : SceneTest
 		GameScreen current = GameManager.Instance.GetCurrentScreen<GameScreen>();
 		Assert.IsType(screenType, current);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<GameScreen>());
+	}
+
+	[Fact]
+	public void TheInventoryCountsThePagesOfTheTypeShown()
+	{
+		Start((game, inventory) =>
+		{
+			for (int i = 0; i < 17; i++) inventory.InsertToInventory("sword_nm_1", 0, Weapon, Sword);
+		});
+		Play("tap Knight(Clone)", "wait 1", "call HirePanel.Hire", "wait 1", "tap WarpGate", "wait 1", "call PartyScreen.ShowPromptHeroPanel 0", "wait 1",
+			"call PromptPlayPanel.ShowInventoryPanel Weapon", "wait 1");
+		InventoryPanel panel = Party.promptPlayPanel.inventoryPanel;
+		Assert.Equal("1/2", panel.pageText.text);	// 16 swords left unworn, 15 a page
+
+		// no ring at all: one empty page
+		Play("call PromptPlayPanel.CloseInventoryPanel", "wait 1", "call PromptPlayPanel.ShowInventoryPanel RingFirst", "wait 1");
+		Assert.Equal("1/1", panel.pageText.text);
+		Assert.False(panel.nextButton.interactable);
 	}
 }
