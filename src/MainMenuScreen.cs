@@ -92,7 +92,7 @@ public class MainMenuScreen : GameScreen
 	}
 
 	/// <summary>
-	/// Returns from hero creation to the saved slot panel and sets the state to FirstScreen.
+	/// Returns from hero creation to the saved slot panel and sets the state to SavedGameScreen.
 	/// </summary>
 	public void BackFromCreateHeroScreen() {
 		// this will go back to saved miner screen instead for main menu
@@ -101,7 +101,7 @@ public class MainMenuScreen : GameScreen
 		savedSlotPanel.SetActive(true);
 		createHeroPanel.SetActive(false);
 
-		this.mainMenuScreenState = MainMenuScreenState.FirstScreen;
+		this.mainMenuScreenState = MainMenuScreenState.SavedGameScreen;
 	}
 
 	public void BackFromPrepareHeroScreen() {

@@ -54,12 +54,16 @@ public class MainMenuTopPanel : MonoBehaviour
 
 
     /// <summary>
-    /// This overload leaves the back button's wiring unchanged and wires the stats button instead.
+    /// This overload wires the stats button as well.
     /// </summary>
     public void Enable(Button.ButtonClickedEvent onClickedBack, Button.ButtonClickedEvent onClickedStats , Button.ButtonClickedEvent onClickedDungeon, Button.ButtonClickedEvent onClickedRaid) {
 
         UpdateCoin();
         this.gameObject.SetActive(true);
+
+        backButton.onClick.RemoveAllListeners();
+        backButton.onClick = onClickedBack;
+        backButton.enabled = true;
 
         statsButton.onClick.RemoveAllListeners();
         statsButton.onClick = onClickedStats;

@@ -190,8 +190,7 @@ public class PromptHeroPanel : MonoBehaviour
 
         heroClassText.text = heroName;
 
-        // Locked heroes show placeholders instead of real values; lifeStealText is not reset on
-        // this branch and keeps its previous text.
+        // Locked heroes show placeholders instead of real values.
         if (unlock)
         {
             if (savedGameData.IsFreeBuffAvailable() == false)
@@ -233,6 +232,7 @@ public class PromptHeroPanel : MonoBehaviour
             damageValueText.text = "???? ~ ????";
             critValueText.text = "????";
             critDamageValueText.text = "????";
+            lifeStealText.text = "????";
             evasionValueText.text = "????";
             damageReductionText.text = "????";
         }

@@ -62,11 +62,7 @@ public class ShopInventoryPanel : MonoBehaviour {
         
         var inventory = savedInventory.inventory;
         Debug.Log("inventory: " + inventory.Count);
-        if (inventory.Count > 0) {
-            // maxPage is not reset here, so an empty inventory relies on the value from the
-            // previous call.
-            maxPage = inventory.Count / 16;
-        }
+        maxPage = inventory.Count / 16;
 
         if (maxPage > 0) {
             if (inventory.Count % (maxPage * 16) > 0) {
@@ -78,7 +74,8 @@ public class ShopInventoryPanel : MonoBehaviour {
         }
 
         // currentPage is kept across Show calls, so returning from the detail panel reopens the
-        // same page.
+        // same page, or the last page once the page is gone.
+        currentPage = Mathf.Min(currentPage, maxPage - 1);
         pageText.text = string.Format("{0}/{1}", currentPage + 1, maxPage);
         UpdatePageButton();
         UpdateInventory();

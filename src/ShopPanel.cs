@@ -118,9 +118,7 @@ public class ShopPanel : MonoBehaviour {
         legendaryEquipments = allEquipment.GetAllLegendaryEquipment();
 
         // Page count rounds up with a minimum of 1. For example, 33 items give 3 pages.
-        if (equipments.Count > 0) {
-            maxPage = equipments.Count / 16;
-        }
+        maxPage = equipments.Count / 16;
 
         if (maxPage > 0) {
             if (equipments.Count % (maxPage * 16) > 0) {
