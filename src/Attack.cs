@@ -283,8 +283,8 @@ public class Attack : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns only the four cells at exactly the full range, not the cells in between, and does no
-    /// bounds check on the points.
+    /// Returns only the four cells at exactly the full range, not the cells in between; points off
+    /// the grid have no cell and are left out.
     /// </summary>
     public List<DungeonCell> GetCellsInRange(Unit caster)
     {
@@ -292,10 +292,18 @@ public class Attack : MonoBehaviour
         List<DungeonCell> list = new List<DungeonCell>();
         DungeonBuilder dungeon = GameplayManager.Instance.dungeon;
 
-        list.Add(dungeon.grid[new RectPoint(casterPoint.X - (int)range.x, casterPoint.Y)]);
-        list.Add(dungeon.grid[new RectPoint(casterPoint.X + (int)range.x, casterPoint.Y)]);
-        list.Add(dungeon.grid[new RectPoint(casterPoint.X, casterPoint.Y - (int)range.y)]);
-        list.Add(dungeon.grid[new RectPoint(casterPoint.X, casterPoint.Y + (int)range.y)]);
+        List<RectPoint> points = new List<RectPoint>();
+        points.Add(new RectPoint(casterPoint.X - (int)range.x, casterPoint.Y));
+        points.Add(new RectPoint(casterPoint.X + (int)range.x, casterPoint.Y));
+        points.Add(new RectPoint(casterPoint.X, casterPoint.Y - (int)range.y));
+        points.Add(new RectPoint(casterPoint.X, casterPoint.Y + (int)range.y));
+        foreach (RectPoint point in points)
+        {
+            if (dungeon.grid.Contains(point))
+            {
+                list.Add(dungeon.grid[point]);
+            }
+        }
 
         return list;
     }

@@ -524,7 +524,8 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 			else
 			{
 				grid.SetSprite(GetRandomSprite(dungeonPreset.floorSprites), false);
-				grid.walkable = true;
+				// A hero placed on the floor keeps its cell blocked.
+				grid.walkable = !grid.HasUnit();
 			}
 		}
 	}
@@ -600,7 +601,7 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 
     private void ShowColoredGrids(List<RectPoint> points, Sprite sprite)
     {
-        ResetColorCells();
+        ResetColoredGrids();
         
         var dungeon = GameplayManager.Instance.dungeon;
         

@@ -320,6 +320,11 @@ public class Hero : Unit {
     public void MoveToPoint(RectPoint selectedPoint)
     {
         PointList<RectPoint> paths = GetPaths(selectedPoint);
+        // An unreachable point gives no path, and the hero stays where it is.
+        if (paths.Count == 0)
+        {
+            return;
+        }
         DungeonBuilder dungeon = GameplayManager.Instance.dungeon;
 
         state = UnitState.Idle;
@@ -371,6 +376,10 @@ public class Hero : Unit {
 
         IEnumerable<RectPoint> paths = Gamelogic.Grids.Algorithms.AStar<DungeonCell, RectPoint>
             (dungeon.grid, cellPosition, selectedPoint, EuclideanDistance, c => c.walkable, EuclideanDistance);
+        if (paths == null)
+        {
+            return new PointList<RectPoint>();
+        }
 
         return paths.ToPointList();
     }
@@ -611,8 +620,10 @@ public class Hero : Unit {
             // advances one cell per turn.
             transform.DOMove(nextCell.transform.position, timeToMove).OnComplete(() => {
                 dungeon.grid[cellPosition].unit = null;
+                dungeon.grid[cellPosition].walkable = true;
                 cellPosition = point;
                 dungeon.grid[cellPosition].unit = this;
+                dungeon.grid[cellPosition].walkable = false;
                 GameplayManager.Instance.NextTurn();
             });
         } else {
@@ -743,9 +754,11 @@ public class Hero : Unit {
         }
         if (aroundCell.Count > 0) {
             DungeonCell nextCell = aroundCell[Random.Range(0, aroundCell.Count)];
+            // The new cell is claimed at once, so another hero moving in the same frame does not
+            // pick it; the old cell is released only after the move ends.
+            nextCell.unit = this;
+            nextCell.walkable = false;
             transform.DOMove(nextCell.transform.position, moveTime).OnComplete(() => {
-                // The old cell is released and the new one claimed only after the move ends.
-                // Another hero may pick the same cell during the tween.
                 castle.grid[cellPosition].unit = null;
                 castle.grid[cellPosition].walkable = true;
                 cellPosition = castle.map[nextCell.transform.position];

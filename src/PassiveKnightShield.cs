@@ -70,7 +70,7 @@ public class PassiveKnightShield : PassiveAfterGotAttacked
         maxAttackCount = 5;
         shieldLeftCount = 3;
 
-        bonusHealthRegen = 0;
+        bonusHealthRegen = 10;
     }
 
     private void HealKnight()

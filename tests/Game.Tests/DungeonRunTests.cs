@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Gamelogic.Grids;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -131,12 +132,18 @@ public class DungeonRunTests : SceneTest
 		Assert.Contains("Floor \"Floor: 11\"", fight);
 		Assert.Contains("\"Knight: A monster! Stay behind me.\"", fight);
 		Unit knight = Gameplay.heroes.Single(), monster = Gameplay.monsters.Single();
+		RectPoint start = knight.cellPosition;
+		Assert.False(Gameplay.dungeon.grid[start].walkable);   // the knight's cell is taken
 		Play("wait 3");
 		Assert.False(Hit(knight) || Hit(monster));   // no turn runs while the knight speaks
 
 		Play("click Next", "click Next", "click Next", "click Next");
 		Assert.True(Save.IsTutorialFinish(GameContants.Tutorial.FirstFight.Value));
 		Assert.True(RunUntil(() => Hit(knight) || Hit(monster), 20f));
+		// the knight stepped toward the monster: the cell it left is free, the one it stands on taken
+		Assert.NotEqual(start, knight.cellPosition);
+		Assert.True(Gameplay.dungeon.grid[start].walkable);
+		Assert.False(Gameplay.dungeon.grid[knight.cellPosition].walkable);
 		Assert.Empty(Engine.Errors);
 	}
 
