@@ -451,12 +451,12 @@ public class GameManager : MonoBehaviour {
                 Destroy(currentCastleBuilder.gameObject);
             }
 
-            // The gameplay manager is created only once and reused across runs. EndGame destroys
-            // it so the next run builds a new one.
+            // The gameplay manager is created only once and reused across runs, and initialised for
+            // each new screen. EndGame destroys it so the next run builds a new one.
             if (currentGameplayManager == null) {
                 currentGameplayManager = Instantiate(gameplayManagerPrefab);
-                currentGameplayManager.Init(gameplayScreen.hud, gameplayScreen.hpBars);
             }
+            currentGameplayManager.Init(gameplayScreen.hud, gameplayScreen.hpBars);
             gameplayScreen.Init(currentGameplayManager.heroes);
 
             FadeScreenIn(GameContants.Values.SCREEN_FADE_IN_TIME, 0f);

@@ -426,4 +426,14 @@ public class DungeonRunTests : SceneTest
 		Assert.Equal(1, Save.GetCurrentFloor());
 		Assert.Empty(Engine.Errors);
 	}
+
+	[Fact]
+	public void AGameplayScreenStartedAgainDuringARunGetsThePartysHealthBars()
+	{
+		Party(30, "KNIGHT");
+		StartAt(3);
+		Play("call GameplayScreen.ShowPausePanel", "call GameManager.StartGameplayLoadingScreen", "wait 6");
+		Assert.Same(Gameplay.heroes.Single(), Screen.hpBars[0].AttachedUnit);
+		Assert.Empty(Engine.Errors);
+	}
 }
