@@ -621,6 +621,10 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 		if (IsPanelOpen ()) {
 			return;
 		}
+		// tutorial: a conversation lets the hire panel open at its knight step only
+		if (conversationDialog.IsShowing() && !conversationDialog.GetCurrentConversationTag ().Equals(GameContants.TutorialEvent.TapKnight.Value)) {
+			return;
+		}
 
 		SetEnableMainControlButton (false);
 
@@ -688,6 +692,10 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 	#region prompt play menu
 	public void OpenPromptPlayPanel() {
 		if (IsPanelOpen ()) {
+			return;
+		}
+		// tutorial: a conversation lets the prompt panel open at its portal step only
+		if (conversationDialog.IsShowing() && !conversationDialog.GetCurrentConversationTag ().Equals(GameContants.TutorialEvent.TapPortal.Value)) {
 			return;
 		}
 		SetEnableMainControlButton (false);

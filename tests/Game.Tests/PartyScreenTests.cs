@@ -291,7 +291,10 @@ public class PartyScreenTests : SceneTest
 	public void TheMerchantMeetsTheKnightAndTheTutorialEndsInTheSave()
 	{
 		Assert.True(Player.Start("Main"));
-		Play("wait 6", Next(20), "wait 1");
+		// the knight and the portal tapped before their steps open nothing and block nothing
+		Play("wait 6", Next(5), "tap Knight(Clone)", "tap WarpGate", "wait 1");
+		Assert.False(Party.IsPanelOpen());
+		Play(Next(15), "wait 1");
 		Assert.True(Party.hand.gameObject.activeSelf);
 		Play("tap Knight(Clone)", "wait 1", Next(3), "wait 1", "call HirePanel.Hire", "wait 1", Next(1), "tap WarpGate", "wait 1");
 		Assert.Equal(Knight, Game.GetHeroClassFromPartyIndex(0));
