@@ -171,7 +171,7 @@ public class GooglePlayGameManager : MonoBehaviour
 
     }
     /// <summary>
-    /// A failed open is only logged, and no listener callback follows.
+    /// A failed open is logged and ends with OnFailure.
     /// </summary>
     private void SavedGameOpened(SavedGameRequestStatus status, ISavedGameMetadata metaData)
     {
@@ -201,6 +201,10 @@ public class GooglePlayGameManager : MonoBehaviour
         {
             // handle error
             Debug.LogWarning("Error opening game: " + status);
+            if (loadSaveGameListener != null)
+            {
+                loadSaveGameListener.OnFailure();
+            }
         }
 
     }
