@@ -17,6 +17,7 @@ public class AuraManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(transform.root.gameObject);

@@ -49,8 +49,7 @@ public class GameManager : MonoBehaviour {
     public bool testGameplay = true;
 
     /// <summary>
-    /// A duplicate instance destroys its own object, but DontDestroyOnLoad still runs on its root
-    /// in the same call.
+    /// A duplicate instance destroys its own object and keeps no root alive.
     /// </summary>
     private void Awake() {
         if (Instance == null) {
@@ -58,6 +57,7 @@ public class GameManager : MonoBehaviour {
         }
         else if (Instance != this) {
             Destroy (gameObject);
+            return;
         }
 
         // Keeps the whole root, canvas and fade image included, alive across scene loads, so
@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour {
         screenUI.SetSiblingIndex(0);
 
         screenUI.offsetMin = new Vector2(0, 0);
-        screenUI.offsetMax = new Vector2(1, 1);
+        screenUI.offsetMax = new Vector2(0, 0);
 
         screenUI.localScale = new Vector3(1, 1, 1);
 

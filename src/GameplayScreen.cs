@@ -241,11 +241,12 @@ public class GameplayScreen : GameScreen
 	}
 
 	/// <summary>
-	/// Returns early when already visible so a second caller does not restart the fade-in.
+	/// Returns early when already visible with no fade running; a fade still running, as a hide, is
+	/// stopped and the fade-in starts again.
 	/// </summary>
 	public void ShowBlackBackground()
 	{
-		if (this.blackBackground.gameObject.activeSelf)
+		if (this.blackBackground.gameObject.activeSelf && DOTween.Kill(blackBackground) == 0)
 			return;
 		
 		blackBackground.gameObject.SetActive(true);
@@ -253,8 +254,7 @@ public class GameplayScreen : GameScreen
 	}
 
 	/// <summary>
-	/// The object is deactivated only after the fade finishes, so a show called during the fade
-	/// finds it still active and skips the fade-in.
+	/// The object is deactivated only after the fade finishes, unless a show stops the fade first.
 	/// </summary>
 	public void HideBackBackground()
 	{                  

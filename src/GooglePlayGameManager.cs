@@ -24,8 +24,8 @@ public class GooglePlayGameManager : MonoBehaviour
     private LoadSaveGameListener loadSaveGameListener;
 
     /// <summary>
-    /// The first instance becomes Instance and later copies destroy themselves. Destroy takes
-    /// effect at the end of the frame, so the line below still runs for a copy.
+    /// The first instance becomes Instance and later copies destroy themselves without keeping
+    /// their root.
     /// </summary>
     private void Awake()
     {
@@ -36,6 +36,7 @@ public class GooglePlayGameManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         DontDestroyOnLoad(transform.root.gameObject);

@@ -20,6 +20,8 @@ public class Hand : MonoBehaviour {
 		// For world objects the target is converted to screen space through the main camera;
 		// ShowRectTransform uses UI positions directly.
 		transform.position = Camera.main.WorldToScreenPoint(attachedTransform.position + offset);
+		// a pointer still shown from an earlier step stops its fade loop before a new one starts
+		DOTween.Kill(GetComponent<Image>());
 		StartFadeIn();
 	}
 
@@ -29,6 +31,7 @@ public class Hand : MonoBehaviour {
 		gameObject.SetActive(true);
 		offset = _offset;
 		transform.position = attachedTransform.position + offset;
+		DOTween.Kill(GetComponent<Image>());
 		StartFadeIn();
 	}
 

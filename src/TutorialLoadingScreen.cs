@@ -33,6 +33,8 @@ public class TutorialLoadingScreen : GameScreen {
         var template = templates[randomIndex];
         icon.sprite   = template.GetIcon();
         tutorialText.text = template.GetTutorialText();
+        // Next goes on from the tip shown here
+        index = (randomIndex + 1) % templates.Count;
     }
 
     public void LoadGameplay() {
