@@ -49,8 +49,7 @@ public class GameManager : MonoBehaviour {
     public bool testGameplay = true;
 
     /// <summary>
-    /// A duplicate instance destroys its own object, but DontDestroyOnLoad still runs on its root
-    /// in the same call.
+    /// A duplicate instance destroys its own object and keeps no root alive.
     /// </summary>
     private void Awake() {
         if (Instance == null) {
@@ -58,6 +57,7 @@ public class GameManager : MonoBehaviour {
         }
         else if (Instance != this) {
             Destroy (gameObject);
+            return;
         }
 
         // Keeps the whole root, canvas and fade image included, alive across scene loads, so
@@ -174,7 +174,7 @@ public class GameManager : MonoBehaviour {
         screenUI.SetSiblingIndex(0);
 
         screenUI.offsetMin = new Vector2(0, 0);
-        screenUI.offsetMax = new Vector2(1, 1);
+        screenUI.offsetMax = new Vector2(0, 0);
 
         screenUI.localScale = new Vector3(1, 1, 1);
 
@@ -451,12 +451,12 @@ public class GameManager : MonoBehaviour {
                 Destroy(currentCastleBuilder.gameObject);
             }
 
-            // The gameplay manager is created only once and reused across runs. EndGame destroys
-            // it so the next run builds a new one.
+            // The gameplay manager is created only once and reused across runs, and initialised for
+            // each new screen. EndGame destroys it so the next run builds a new one.
             if (currentGameplayManager == null) {
                 currentGameplayManager = Instantiate(gameplayManagerPrefab);
-                currentGameplayManager.Init(gameplayScreen.hud, gameplayScreen.hpBars);
             }
+            currentGameplayManager.Init(gameplayScreen.hud, gameplayScreen.hpBars);
             gameplayScreen.Init(currentGameplayManager.heroes);
 
             FadeScreenIn(GameContants.Values.SCREEN_FADE_IN_TIME, 0f);
