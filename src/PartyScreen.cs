@@ -300,7 +300,7 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 			upgradePartyButton.interactable = true;
 			upgradeMasteryButton.interactable = true;
 			equipmentButton.interactable = true;
-			settingButton.gameObject.SetActive (false);
+			settingButton.gameObject.SetActive (true);
 
 			merchantMenuPanel.SetEnabledCloseButton(true);
 			heroDetailPanel.SetEnabledCloseButton(true);
