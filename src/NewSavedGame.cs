@@ -331,7 +331,7 @@ public class NewSavedGame : NewSavedGame.ILearningSkillProcess
 
         currentUniverse++;
         currentFloor = 1;
-        maxReachedFloor = 0;
+        maxReachedFloor = 1;
 
         gold = 0;
         offlineGold = 0;
@@ -497,6 +497,7 @@ public class NewSavedGame : NewSavedGame.ILearningSkillProcess
                 }
             }
 
+            StopUpdateLearningSkillTime();
             StartUpdateLearningSkillTime();
         });
         updateSequence.SetDelay(1f);

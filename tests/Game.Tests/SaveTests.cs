@@ -96,7 +96,7 @@ public class SaveTests : TestData
 		game = data.GetNewSavedGame();
 		Assert.Equal(2, game.currentUniverse);
 		Assert.Equal(1, game.GetCurrentFloor());
-		Assert.Equal(0, game.GetMaxReachFloor());
+		Assert.Equal(1, game.GetMaxReachFloor());
 		Assert.Equal(0, game.GetGold());
 		Assert.Equal(1, game.GetHeroLevel(Knight));
 		Assert.False(game.IsHeroUnlocked(Wizard));
@@ -108,6 +108,10 @@ public class SaveTests : TestData
 		SavedInventory.SavedEquipment bow = Assert.Single(data.GetSavedInventory().inventory);
 		Assert.Equal("bow_lg_1", bow.equipmentKey);
 		Assert.Equal(0, bow.id);
+
+		// a run ended before any floor is climbed starts again at the first floor
+		game.ResetDungeonFloor();
+		Assert.Equal(1, game.GetCurrentFloor());
 	}
 }
 
