@@ -72,6 +72,9 @@ public class TemplarShield : PassiveAfterGotAttacked
         float delay = UnityEngine.Random.Range(0f, 0.15f);
         var sequence = DOTween.Sequence();
         sequence.AppendCallback(()=>{
+            // A hit within the delay of an earlier one finds the shield already broken.
+            if(!enable)
+                return;
             SoundManager.Instance.Play("BlockShieldMetal02");
             float realdmg = attacker.ApplyDamage(reflectDamage);
             GameplayManager.CreateNumber(attacker, (int)realdmg, false, new Color(255,0,0));

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -85,6 +87,46 @@ public class SkillAndAuraTests : TestData
 		Assert.StartsWith("ThiefAura", aura.name);
 		Assert.Same(thiefSprite.transform, aura.transform.parent);
 		Assert.True(aura.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void ATemplarShieldHitTwiceAtOnceReflectsOnceAndGivesItsReductionBackOnce()
+	{
+		TestData.UseDataFolder("first");
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		try
+		{
+			// the knight's first run, paused: no turn goes on
+			Assert.True(Player.Start("Main"));
+			foreach (string line in new[] { "wait 6", "click Skip", "tap Knight(Clone)", "call HirePanel.Hire", "wait 1",
+				"call PartyScreen.OpenPromptPlayPanel", "wait 1", "call DungeonFloorPanel.Go", "wait 6", "click Skip",
+				"call GameplayScreen.ShowPausePanel" })
+			{
+				Assert.True(Player.Execute(line, new StringWriter()));
+			}
+			Hero knight = GameplayManager.Instance.heroes[0];
+			Monster monster = GameplayManager.Instance.monsters[0];
+			float reduction = knight.currentStats.damageReduction.Max;
+			float health = monster.currentStats.health.Current;
+			TemplarShield shield = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Heroes/TemplarShield").GetComponent<TemplarShield>());
+			shield.SetDamageReductionBonus(10);
+			shield.SetReflectDamageBonus(5);
+			knight.AddAfterGotAttackedPassive(shield);
+			Assert.Equal(reduction + 10, knight.currentStats.damageReduction.Max);
+
+			knight.OnGetAttacked(monster, 1);
+			knight.OnGetAttacked(monster, 1);
+			Engine.Run(0.5f);
+			Assert.Equal(reduction, knight.currentStats.damageReduction.Max);
+			Assert.Equal(health - 5, monster.currentStats.health.Current);
+			Assert.False(shield.CanCast());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_OFFLINE", null);
+			Engine.Reset();
+		}
 	}
 
 	static GameObject AuraPrefab(string name)
