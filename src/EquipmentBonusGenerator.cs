@@ -79,9 +79,12 @@ public class EquipmentBonusGenerator {
             equipment = DecideGenerateBonus(equipment, randomBonus, false);
         }
 
-        // The key list is fetched again, so the legendary roll can include attack damage even when
-        // it was removed above for a weapon with no attack.
+        // The key list is fetched again, without attack damage for a weapon with no attack, as
+        // above.
         bonusKeys = GameContants.GetEquipmentBonuses();
+        if(prototype.GetNormalStats().minAttack.Max <= 0){
+            bonusKeys.Remove(GameContants.EquipmentBonus.AttackDamage.Value);
+        }
         probs = new Dictionary<int, float>()
         { 
             {3, 0.7f}, 

@@ -109,6 +109,16 @@ public class ShopTests : SceneTest
 
 		Start();
 		Assert.Equal(bow.id, Assert.Single(Inventory.inventory).id);
+
+		// a legendary ring with no attack of its own gets no attack damage bonus
+		SavedInventory.SavedEquipment ring = new SavedInventory.SavedEquipment(0, 0, GameContants.RingKey.RingHp.Value,
+			GameContants.EquipmentType.RingFirst.Value, GameContants.EquipmentSubType.Ring.Value);
+		Assert.Equal(0f, GameDataManager.Instance.equipmentDatabase.GetEquipment(ring).GetNormalStats().minAttack.Max);
+		for (int i = 0; i < 20; i++)
+		{
+			ring = EquipmentBonusGenerator.GenerateLegendaryBonus(ring);
+			Assert.DoesNotContain(ring.legendaryStatBonuses, b => b.key == GameContants.EquipmentBonus.AttackDamage.Value);
+		}
 	}
 
 	[Fact]
