@@ -1608,9 +1608,8 @@ public static class GameContants
             statsString += string.Format("\nGame Speed: {0}%", NumberToString(stats.gameSpeedBonus.Max));
         }
 
-        // Environment.NewLine is "\r\n" on Windows, so this check may not match the leading "\n"
-        // there. Substring(1) only removes one character.
-        if (statsString.StartsWith(Environment.NewLine, StringComparison.Ordinal))
+        // The first stat after a missing attack damage adds a leading "\n", which is removed.
+        if (statsString.StartsWith("\n", StringComparison.Ordinal))
         {
             statsString = statsString.Substring(1, statsString.Length - 1);
         }
@@ -1685,9 +1684,9 @@ public static class GameContants
             }
         }
 
-        // The first matched stat adds a leading "\n". This strips it only when Environment.NewLine
-        // is a bare "\n". Strings with no matched key stay empty.
-        if (statsString.StartsWith(Environment.NewLine, StringComparison.Ordinal))
+        // The first matched stat adds a leading "\n", which is removed. Strings with no matched key
+        // stay empty.
+        if (statsString.StartsWith("\n", StringComparison.Ordinal))
         {
             statsString = statsString.Substring(1, statsString.Length - 1);
         }

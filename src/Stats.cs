@@ -193,30 +193,29 @@ public class Stats
     }
 
     /// <summary>
-    /// Both bounds are rounded up. UnityEngine's int Random.Range excludes its upper bound, so the
-    /// maximum attack itself is never rolled unless min equals max, in which case min is returned.
+    /// Both bounds are rounded up. UnityEngine's int Random.Range excludes its upper bound, so one
+    /// is added to it for the maximum attack itself to be rolled.
     /// </summary>
     public int GetRandomAttack()
     {
         int minAttack = (int)System.Math.Ceiling(this.minAttack.Max);
         int maxAttack = (int)System.Math.Ceiling(this.maxAttack.Max);
 
-        int result = UnityEngine.Random.Range(minAttack, maxAttack);
+        int result = UnityEngine.Random.Range(minAttack, maxAttack + 1);
         return result;
     }
 
     public bool CanCrit()
     {
-        // The roll is 0 to 99 and the test is <=, so a chance of 0 still crits when 0 is rolled,
-        // about 1 time in 100.
-        return UnityEngine.Random.Range(0, 100) <= criticalChance.Max;
+        // The roll is 0 to 99 and the test is <, so a chance of 0 never crits and 100 always does.
+        return UnityEngine.Random.Range(0, 100) < criticalChance.Max;
     }
 
     public int GetFinalDamageAfterCrit(int damage)
     {
-        // The multiplier is a whole number rounded up. criticalDamage 150 gives Ceiling(1.5) = 2,
-        // so the damage doubles; any value from 1 to 100 gives 1, so there is no increase.
-        damage *= (int)System.Math.Ceiling(criticalDamage.Max / 100f);
+        // criticalDamage is an extra percent on top of the damage. For example, 200 damage with 50
+        // gives 300.
+        damage += (int)(damage * (criticalDamage.Max / 100f));
 
         return damage;
     }

@@ -292,7 +292,8 @@ public class Unit : MonoBehaviour
     //modify HP from this Unit
     public virtual int ModifyHealth(float damage) 
     {
-        float damageReductionPercentage = currentStats.damageReduction.Current;
+        // Only a hit, a negative change, is reduced; a heal is not.
+        float damageReductionPercentage = damage < 0 ? currentStats.damageReduction.Current : 0;
         int damageReduction = (int)(damage * (damageReductionPercentage / 100));
         int finalDamage = (int)(damage - damageReduction);
         Debug.Log(string.Format("damage:{0}, damge red:{1}, final: {2}", damage, damageReduction, finalDamage));

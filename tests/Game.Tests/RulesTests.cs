@@ -52,6 +52,11 @@ public class RulesTests : SceneTest
 		Assert.Equal(300, always.GetDamage());
 		always.SetDamage(40);
 		Assert.Equal(60, always.GetDamage());
+
+		// the stats' own crit adds its percent too
+		Stats stats = new Stats();
+		stats.criticalDamage.Set(50, 50);
+		Assert.Equal(300, stats.GetFinalDamageAfterCrit(200));
 	}
 
 	[Fact]
@@ -67,5 +72,23 @@ public class RulesTests : SceneTest
 		Assert.Equal(0f, a.Current);
 		a.Modify(0.5f, 0);
 		Assert.True(a.ReachedMin());
+	}
+
+	[Fact]
+	public void DamageReductionCutsAHitButNotAHeal()
+	{
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
+		Assert.True(Player.Start("Main"));
+		Engine.Run(1f);
+		Unit skeleton = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Monsters/Skeleton").GetComponent<Monster>());
+		skeleton.Init(1, new Stats());
+		skeleton.currentStats.health.Set(500, 1000);
+		skeleton.currentStats.damageReduction.Set(20, 20);
+
+		Assert.Equal(-80, skeleton.ModifyHealth(-100));
+		Assert.Equal(420f, skeleton.currentStats.health.Current);
+		Assert.Equal(100, skeleton.ModifyHealth(100));
+		Assert.Equal(520f, skeleton.currentStats.health.Current);
 	}
 }
