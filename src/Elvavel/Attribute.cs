@@ -97,6 +97,8 @@ namespace Elvavel
 		public void Modify(float currentValue, float maxValue) {
 			_current += currentValue;
 			_max += maxValue;
+			// The limit is applied first, so current is clamped to the limited Max.
+			CheckMaxLimit ();
 			// Values below 1 are treated as depleted and snap to 0, so a fractional remainder
 			// never counts as alive.
 			if (Current < 1) {
@@ -105,7 +107,6 @@ namespace Elvavel
 			if (Current >= Max) {
 				_current = Max;
 			}
-			CheckMaxLimit ();
 		}
 		public void SetCurrent(float value) {
 			_current = value;

@@ -67,5 +67,12 @@ public class RulesTests : SceneTest
 		Assert.Equal(0f, a.Current);
 		a.Modify(0.5f, 0);
 		Assert.True(a.ReachedMin());
+
+		// evasion at its limit of 35, raised by an equipment bonus: current stays within the limited max
+		Attribute evasion = Stats.CreateBasedStats().evasionChance;
+		evasion.Set(35, 35);
+		evasion.Modify(5, 5);
+		Assert.Equal(35f, evasion.Max);
+		Assert.Equal(35f, evasion.Current);
 	}
 }
