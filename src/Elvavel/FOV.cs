@@ -42,18 +42,17 @@ namespace Elvavel {
 		};
 
 		/// <summary>
-		/// The target is taken as the last distinct cell sampled on the line, not necessarily "to"
-		/// itself, and the start cell is never examined.
+		/// The target is the last cell sampled on the line, "to" itself, and the start cell is never
+		/// examined.
 		/// </summary>
 		public static bool HasFOV( ref MapNode[,] map, Vector2 from, Vector2 to, bool allowOnActor, bool allowBehindActor, bool allowBehindSolidGeography ) {
-			lastAdded = Vector2.zero;
+			lastAdded = to;
 			visited.Clear();
 			// Fills visited with every cell the line passes through after the start, and sets
 			// lastAdded to the final one.
 			GetNodesInLine( from, to );
 
-			// If from equals to, nothing is added and lastAdded stays at zero, so the check is
-			// made against cell (0, 0).
+			// If from equals to, nothing is added and the check is made against that cell.
 			int lastNodeX = (int)lastAdded.x;
 			int lastNodeY = (int)lastAdded.y;
 			bool foundActor = false;
@@ -86,24 +85,22 @@ namespace Elvavel {
 			// More than one blocking actor on the line means at least one is in front of the
 			// target even when the target holds an actor.
 			if( !allowBehindActor && actorCount > 1 ) return false;
-			// With an actor on the target, a single blocking actor is assumed to be that one and
+			// With a vision-blocking actor on the target, a single blocking actor is that one and
 			// is allowed.
-			if( !onActor && !allowBehindActor && foundActor ) return false;
+			if( !( onActor && map[lastNodeX, lastNodeY].GetActor( 0 ).GetComponent<MapObject>().blocksVision ) && !allowBehindActor && foundActor ) return false;
 
 			return true;
 		}
 
 		/// <summary>
-		/// Samples the segment at t = 0, 0.05, ... 0.95, which is about 20 points; t = 1 is never
-		/// sampled, so on long lines the end cell can be missed and cells between samples can be
-		/// skipped.
+		/// Samples the segment from t = 0 to t = 1 in 20 steps, or two steps a cell on lines longer
+		/// than 10, so no cell on the line is skipped and the end cell is the last one.
 		/// </summary>
 		private static void GetNodesInLine( Vector2 from, Vector2 to ) {
 			Vector2 direction = to - from;
-			// Repeated float addition can drift, so the exact sample count near t = 1 is not
-			// guaranteed.
-			for( float t = 0; t < 1.0f; t += 0.05f ) {
-				Vector2 posit = direction * t;
+			int steps = Mathf.Max( 20, Mathf.CeilToInt( direction.magnitude ) * 2 );
+			for( int step = 0; step <= steps; step++ ) {
+				Vector2 posit = direction * ( (float)step / steps );
 				int roundX = (int)Mathf.Round( from.x + posit.x );
 				int roundY = (int)Mathf.Round( from.y + posit.y );
 				Vector2 round = new Vector2( roundX, roundY );
