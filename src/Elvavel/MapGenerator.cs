@@ -207,9 +207,9 @@ namespace Elvavel
 			EnemyGenerator enemyGen = GetComponent<EnemyGenerator> ();
 			// The int overload excludes its max, hence the +1 to include maxToSpawn.
 			int toSpawn = UnityEngine.Random.Range (enemyGen.minToSpawn, enemyGen.maxToSpawn + 1);
-			// i advances only on success; if no free cell lies beyond enemySafeSpawn, this never
-			// ends.
-			for (int i = 0; i < toSpawn; ) {
+			// i advances only on success; the tries stop at MAX_MAP_CREATION_ATTEMPTS an enemy, so
+			// when no free cell lies beyond enemySafeSpawn the rest are left out.
+			for (int i = 0, attempts = 0; i < toSpawn && attempts < MAX_MAP_CREATION_ATTEMPTS * toSpawn; attempts++) {
 				Vector2 randomPosition = GetRandomPosition ();
 				if (map [(int)randomPosition.x, (int)randomPosition.y]) {
 					continue;
@@ -269,7 +269,7 @@ namespace Elvavel
 					// geometry is populated and reuses them by index.
 					int randomizeX = UnityEngine.Random.Range (0, Framework.map.width - mapPatches [i].mapPatchPrefab.width);
 					int randomizeY = UnityEngine.Random.Range (0, Framework.map.height - mapPatches [i].mapPatchPrefab.height);
-					Vector2 position = new Vector2 (randomizeX, randomizeY);
+					Vector2 position = mapPatches [i].randomizePosition ? new Vector2 (randomizeX, randomizeY) : mapPatches [i].setPosition;
 					mapPatches [i].randomizedPositions.Add (position);
 
 					// Clear a path between entrance and map patch
