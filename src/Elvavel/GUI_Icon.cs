@@ -43,11 +43,10 @@ namespace Elvavel
                 geometry = null;
             }
 
-            // generalObj is not cleared here or in the actor, item and patch overloads, so it can
-            // outlive a reassignment of the icon.
             actor = null;
             item = null;
             patch = null;
+            generalObj = null;
             // Requires an Image on the same GameObject; every overload replaces the displayed
             // sprite.
             GetComponent<Image>().sprite = sprite;
@@ -61,6 +60,7 @@ namespace Elvavel
             miscellaneous = null;
             item = null;
             patch = null;
+            generalObj = null;
             GetComponent<Image>().sprite = sprite;
         }
 
@@ -72,6 +72,7 @@ namespace Elvavel
             miscellaneous = null;
             actor = null;
             patch = null;
+            generalObj = null;
             GetComponent<Image>().sprite = sprite;
         }
 
@@ -83,6 +84,7 @@ namespace Elvavel
             miscellaneous = null;
             actor = null;
             item = null;
+            generalObj = null;
             GetComponent<Image>().sprite = sprite;
         }
 

@@ -493,6 +493,8 @@ namespace Elvavel
             for (int i = 0; i < iconSet.Count; i++)
                 Destroy(iconSet[i].gameObject);
             iconSet.Clear();
+            // A patch preview goes with the icon it came from.
+            DestroyMapPatch();
 
             int count = 0;
             switch(iconSetDisplayType)
@@ -793,7 +795,8 @@ namespace Elvavel
 
         public void OnWorldDragDown()
         {
-            if (activeGUIicon == null)
+            // Only painting needs an icon; deleting works without one.
+            if (activeGUIicon == null && onClickBehaviour == OnClickBehaviour.Paint)
                 return;
 
             Vector2 mousePos = Vector2.zero;

@@ -102,6 +102,13 @@ public class ElvavelEditorTests : SceneTest
 		Run("call ManualMapGeneratorGUI.OnPaintBehaviourClick", "call ManualMapGeneratorGUI.OnFillPaintClick");
 		At(3, 9, "OnWorldClick");	// fills the gap and all the floor it reaches, on both sides
 		Assert.All(Enumerable.Range(0, 120), i => Assert.Equal("Wall", Tile(i % 12, i / 12)));
+
+		// after the palette is made again (no icon chosen), a drag deletes as the click does
+		Run("call ManualMapGeneratorGUI.OnIconSetChangeToTile", "call ManualMapGeneratorGUI.OnDeleteBehaviourClick");
+		At(0, 0, "OnWorldClick");
+		for (int x = 1; x < 4; x++)
+			At(x, 0, "OnWorldDragDown");
+		Assert.All(Enumerable.Range(0, 4), x => Assert.Equal("Floor", Tile(x, 0)));
 		Assert.Empty(Engine.Errors);
 	}
 
