@@ -74,13 +74,15 @@ namespace Elvavel {
 			var dx = ax - bx;
 			var dy = ay - by;
 
-			// While playing, each call also adds two text labels near (x, y) showing ax and ax +
-			// ay.
+			// While playing, each call also shows two text labels near (x, y) with ax and ax + ay,
+			// for a frame, so repeated calls do not pile them up.
 			if(Application.isPlaying) {
 				var hexText = Emu_System.AddNewText(new Vector2(x + (int)Framework.map.transform.position.x - 12, y + (int)Framework.map.transform.position.y - 10), Color.white);
 				hexText.text = "" + ax;
+				UnityEngine.Object.Destroy(hexText.gameObject, Time.deltaTime);
 				var hexText2 = Emu_System.AddNewText(new Vector2(x + (int)Framework.map.transform.position.x - 12, y + (int)Framework.map.transform.position.y - 14), Color.white);
 				hexText2.text = "" + (ax + ay);
+				UnityEngine.Object.Destroy(hexText2.gameObject, Time.deltaTime);
 			}
 			return (Mathf.Abs(dx) + Mathf.Abs(dy) + Mathf.Abs(dx+dy))/2;
 		}
