@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace Elvavel {
 /// <summary>
-/// Min-heap: Remove takes out the item that comparison ranks least. An item changed while in the
-/// heap keeps its place.
+/// Min-heap: Remove takes out the item that comparison ranks least. An item whose rank drops while
+/// in the heap keeps its place until Reorder is called for it.
 /// </summary>
 public class BinaryHeap<T> {
 
@@ -38,6 +38,14 @@ public class BinaryHeap<T> {
 			i = child;
 		}
 		return least;
+	}
+
+	public void Reorder(T item) {
+		int i = items.IndexOf (item);
+		while (i > 0 && comparison (items [i], items [(i - 1) / 2]) < 0) {
+			Swap (i, (i - 1) / 2);
+			i = (i - 1) / 2;
+		}
 	}
 
 	public void Clear() {

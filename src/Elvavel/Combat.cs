@@ -18,7 +18,7 @@ namespace Elvavel
 			
 			// henceforth, defender is alive
 			
-			if (Random.Range(0, 100) <= defender.GetTotalStatistics().evasionChance.Current)
+			if (Random.Range(0, 100) < defender.GetTotalStatistics().evasionChance.Current)
 			{
 				// evaded!
 				defender.OnEvade(defender, attacker);
@@ -28,7 +28,7 @@ namespace Elvavel
 			float damageToGive = attacker.GetTotalStatistics().attack.Current;
 			
 			// critical check
-			if (Random.Range(0, 100) <= attacker.GetTotalStatistics().criticalChance.Current)
+			if (Random.Range(0, 100) < attacker.GetTotalStatistics().criticalChance.Current)
 			{
 				// critical!
 				attacker.OnCritical(attacker, defender);

@@ -313,15 +313,15 @@ namespace Elvavel
 		
 		public void MoveActorRelative(Actor actor, int offsetX, int offsetY)
 		{
-			// Unlike MoveActorTo, this does no up-front bounds or membership checks; an
-			// out-of-bounds destination throws from GetNodeAt only after the actor has already
-			// left its old node.
+			// Unlike MoveActorTo, this does no up-front membership check; an out-of-bounds
+			// destination throws from GetNodeAt before the actor leaves its old node.
 			int destX = (int)actor.GetPosition().x + offsetX;
 			int destY = (int)actor.GetPosition().y + offsetY;
 			
 			MapNode node = GetNodeAt((int)actor.GetPosition().x, (int)actor.GetPosition().y);
+			MapNode destNode = GetNodeAt(destX, destY);
 			node.RemoveActor(actor);
-			GetNodeAt(destX, destY).AddActor(actor);
+			destNode.AddActor(actor);
 			
 			// Change the actor's position:
 			actor.SetDestination(new Vector2(destX, destY));

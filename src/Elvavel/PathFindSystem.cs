@@ -90,7 +90,7 @@ public class PathFindSystem : MonoBehaviour {
 		startNode.Reset ();
 		targetNode.Reset ();
 
-		startNode.h = ManhattanHeuristic (startNode, xTarget, yTarget);
+		startNode.h = ManhattanHeuristic (startNode, xTarget, yTarget, useDiagonalMovement);
 
 		//main loop
 		while (openList.Count > 0) {
@@ -137,7 +137,7 @@ public class PathFindSystem : MonoBehaviour {
 				if (!neighbourWalkableNode.walkable || closedList.ContainsKey (neighbourWalkableNode)) continue;
 
 				if (!openDic.ContainsKey (neighbourWalkableNode)) {		
-					neighbourWalkableNode.h = ManhattanHeuristic (neighbourWalkableNode, xTarget, yTarget);
+					neighbourWalkableNode.h = ManhattanHeuristic (neighbourWalkableNode, xTarget, yTarget, useDiagonalMovement);
 					neighbourWalkableNode.g = nextStep.g + cost;
 					neighbourWalkableNode.parent = nextStep;
 					visitedList.Add(neighbourWalkableNode);
@@ -155,6 +155,7 @@ public class PathFindSystem : MonoBehaviour {
 					if (newG + neighbourWalkableNode.h < neighbourWalkableNode.F) {
 						neighbourWalkableNode.g = newG;
 						neighbourWalkableNode.parent = nextStep;
+						openList.Reorder (neighbourWalkableNode);
 					}
 
 				}
@@ -204,7 +205,9 @@ public class PathFindSystem : MonoBehaviour {
 		}
 	}
 
-	static int ManhattanHeuristic(Node node, int xTarget, int yTarget) {
+	static int ManhattanHeuristic(Node node, int xTarget, int yTarget, bool useDiagonalMovement) {
+		// A diagonal step covers both axes, so with diagonals only the longer axis is a lower bound.
+		if (useDiagonalMovement) return Mathf.Max (Mathf.Abs (node.x - xTarget), Mathf.Abs (node.y - yTarget));
 		return Mathf.Abs (node.x - xTarget) + Mathf.Abs (node.y - yTarget);
 	}
 

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 namespace Elvavel
 {
 	/// <summary>
-	/// A* grid cell. g is the cost so far and h is the Manhattan distance to the goal. Equality
-	/// compares coordinates only.
+	/// A* grid cell. g is the cost so far and h is the Manhattan distance to the goal (the longer
+	/// axis with diagonal steps). Equality compares coordinates only.
 	/// </summary>
 	public class Node : IComparable<Node>
 	{
@@ -245,6 +245,7 @@ namespace Elvavel
 
 			if (start == goal)
 			{
+				goalNode.Reset();
 				return new Path(goalNode, goalNode.walkable);
 			}
             
@@ -339,6 +340,7 @@ namespace Elvavel
 						{
 							neighbour.g = g;
 							neighbour.parent = current;
+							openList.Reorder(neighbour);
 						}
 					}
 				}
