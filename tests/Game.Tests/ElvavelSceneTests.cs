@@ -10,10 +10,11 @@ public class ElvavelSceneTests : SceneTest
 {
 	public ElvavelSceneTests() : base("elvavel-", offline: false, quiet: false) { }
 
-	// The scene started with Random seeded before its first frame, which generates the cave.
-	static void Start(int seed = 1)
+	// The scene started with Random seeded before its first frame, which generates the cave (set up first by cave).
+	static void Start(int seed = 1, Action<CaveGenerator> cave = null)
 	{
 		Assert.True(Player.Start("Elvavel"));
+		cave?.Invoke(UnityEngine.Object.FindObjectOfType<CaveGenerator>());
 		UnityEngine.Random.InitState(seed);
 		Run("wait 0.1");
 	}
@@ -263,6 +264,36 @@ public class ElvavelSceneTests : SceneTest
 		hero.statistics.movementSpeed.Set(200f, 200f);
 		MovesInATurn(map, hero);	// its last move already cost 500
 		Assert.Equal(2, MovesInATurn(map, hero));	// at speed 200 a move costs 500
+	}
+
+	[Fact]
+	public void ALineOfSightChecksEveryCellUpToALongLinesEnd()
+	{
+		SmallMap(30, 3, new Vector2(2, 1), new Vector2(29, 2));
+
+		Assert.True(Framework.HasFOV(new Vector2(0, 0), new Vector2(29, 0), true, true, false));
+		Assert.False(Framework.HasFOV(new Vector2(0, 1), new Vector2(29, 1), true, true, false));	// a wall on the way
+		Assert.False(Framework.HasFOV(new Vector2(0, 2), new Vector2(29, 2), true, true, false));	// a wall at the end
+	}
+
+	[Fact]
+	public void ACavesPatchAtItsSetPlaceHasAPathToTheEntrance()
+	{
+		// the treasure at the top left corner, its middle at (1, 18)
+		Start(1, cave => { cave.mapPatches[0].randomizePosition = false; cave.mapPatches[0].setPosition = new Vector2(0, 17); });
+
+		Assert.False(PathFindSystem.FindPath(Framework.NewMapStartPos, new Vector2(1, 18), true).isPartial);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void GoblinsWithNoRoomBeyondTheSafeDistanceAreLeftOut()
+	{
+		// a 6 x 6 cave has no cell 10 steps from the entrance
+		Assert.True(System.Threading.Tasks.Task.Run(() => Start(1, cave => { cave.width = cave.height = 6; cave.enemySafeSpawn = 10; }))
+			.Wait(TimeSpan.FromSeconds(60)));
+		Assert.Equal(new[] { "Player" }, Framework.map.registeredActorsRef.Values.Select(a => a.name));
+		Assert.Empty(Engine.Errors);
 	}
 
 	// Moves (to and fro) the hero is asked for until the turn ends.
