@@ -155,7 +155,6 @@ public class PathFindSystem : MonoBehaviour {
 					if (newG + neighbourWalkableNode.h < neighbourWalkableNode.F) {
 						neighbourWalkableNode.g = newG;
 						neighbourWalkableNode.parent = nextStep;
-						openList.Reorder (neighbourWalkableNode);
 					}
 
 				}
