@@ -46,6 +46,7 @@ public class Wizard : Hero
 		if (!IsDead()) {
 			chargeCount++;
 		}
+		chargeCountText.text = chargeCount.ToString();
 		wizardAttack.SetChargeCount (chargeCount);
 	}
 
