@@ -15,13 +15,7 @@ public class BinaryHeap<T> {
 
 	public void Add(T item) {
 		items.Add (item);
-		int i = items.Count - 1;
-		while (i > 0) {
-			int parent = (i - 1) / 2;
-			if (comparison (items [i], items [parent]) >= 0) break;
-			Swap (i, parent);
-			i = parent;
-		}
+		SiftUp (items.Count - 1);
 	}
 
 	public T Remove() {
@@ -41,15 +35,21 @@ public class BinaryHeap<T> {
 	}
 
 	public void Reorder(T item) {
-		int i = items.IndexOf (item);
-		while (i > 0 && comparison (items [i], items [(i - 1) / 2]) < 0) {
-			Swap (i, (i - 1) / 2);
-			i = (i - 1) / 2;
-		}
+		SiftUp (items.IndexOf (item));
 	}
 
 	public void Clear() {
 		items.Clear ();
+	}
+
+	// Moves the item at i up past every parent that ranks after it.
+	void SiftUp(int i) {
+		while (i > 0) {
+			int parent = (i - 1) / 2;
+			if (comparison (items [i], items [parent]) >= 0) break;
+			Swap (i, parent);
+			i = parent;
+		}
 	}
 
 	void Swap(int a, int b) {

@@ -9,13 +9,19 @@ public class RulesTests : SceneTest
 {
 	public RulesTests() : base("rules-", offline: false, quiet: false, dataSubfolder: null, dataDirMayBeMissing: true) { }
 
-	[Fact]
-	public void StatsFollowTheUnitTypeLevelAndUniverse()
+	// The main scene, offline, on this test's data folder.
+	void StartMain()
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
 		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
 		Assert.True(Player.Start("Main"));
 		Engine.Run(1f);
+	}
+
+	[Fact]
+	public void StatsFollowTheUnitTypeLevelAndUniverse()
+	{
+		StartMain();
 		GameDataManager.Instance.GetNewSavedGame().currentUniverse = 1;
 
 		// hero: 44 * 10^1.3 * 1^0.3 + 44 * 8
@@ -84,10 +90,7 @@ public class RulesTests : SceneTest
 	[Fact]
 	public void DamageReductionCutsAHitButNotAHeal()
 	{
-		Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-		Environment.SetEnvironmentVariable("GAME_OFFLINE", "1");
-		Assert.True(Player.Start("Main"));
-		Engine.Run(1f);
+		StartMain();
 		Unit skeleton = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Monsters/Skeleton").GetComponent<Monster>());
 		skeleton.Init(1, new Stats());
 		skeleton.currentStats.health.Set(500, 1000);
