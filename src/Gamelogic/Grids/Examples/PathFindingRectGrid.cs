@@ -52,9 +52,8 @@ namespace Gamelogic.Grids.Examples
 			int dy = p.Y - q.Y;
 
 			float sum = dx*dx + dy*dy;
-			float Euclidean = Mathf.Sqrt(sum);
 
-			return Euclidean;
+			return Mathf.Sqrt(sum);
 		}
 		#endregion
 
