@@ -5,7 +5,7 @@ using Elvavel;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the map editor as the player starts it, worked through its GUI's handlers after `mouse` has placed the
+// The map editor as the player starts it, worked through its GUI's handlers after `mouse` has placed the
 // pointer, its palette icons and fields (EditorInput), the camera keys and wheel.
 public class ElvavelEditorTests : SceneTest
 {

@@ -5,7 +5,7 @@ using Elvavel;
 using UnityEngine;
 using Xunit;
 
-// Issue 14: the roguelike as the player starts it (seeded), driven by keys and clicks; then the rules it rests on.
+// The roguelike as the player starts it (seeded), driven by keys and clicks; then the rules it rests on.
 public class ElvavelSceneTests : SceneTest
 {
 	public ElvavelSceneTests() : base("elvavel-", offline: false, quiet: false) { }
