@@ -128,7 +128,7 @@ namespace Elvavel {
 				Vector2 step = path.GetNextPoint();
 				owner.SetAction<Action_MoveTo>(step);
 			}
-			else if(owner.CanPerform<Action_MeleeAttack>((object)target.GetPosition())) owner.SetAction<Action_MeleeAttack>((object)target.GetPosition());
+			else if(owner.CanPerform<Action_MeleeAttack>(target.GetPosition())) owner.SetAction<Action_MeleeAttack>(target.GetPosition());
 			else owner.SetAction<Action_Idle>();
 		}
 

@@ -33,7 +33,7 @@ namespace Elvavel
 		public float Max {
 			// Max applies the percentage on top of the base max and rounds up, e.g. base 10 with
 			// 15% gives ceil(11.5) = 12.
-			get{ return (float)System.Math.Ceiling((double)(_max * (1.0f + (_percentage / 100.0f)))); }
+			get{ return (float)System.Math.Ceiling(_max * (1.0f + (_percentage / 100.0f))); }
 		}
 		public float Percentage {
 			get{ return _percentage; }

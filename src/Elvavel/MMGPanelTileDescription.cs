@@ -19,7 +19,7 @@ namespace Elvavel
             tileName.text = tile.name;
             // Requires a SpriteRenderer on the tile, which MapObject guarantees with
             // RequireComponent.
-            tileSprite.sprite = (tile.GetComponent<SpriteRenderer>() as SpriteRenderer).sprite;
+            tileSprite.sprite = tile.GetComponent<SpriteRenderer>().sprite;
             // The position is shown only for tiles placed on the map that may be edited; palette
             // entries show an empty position.
             if (allowModification)

@@ -181,7 +181,7 @@ namespace Elvavel
 
             // The patch built here is only used to save it. Its object is destroyed right after
             // saving.
-            MapPatch pattern = Framework.CreateMapPatch((string)patchNameField.text, (int)patchX.x, (int)patchX.y, (int)patchY.x, (int)patchY.y, toggleIgnoreGeo.isOn, toggleIgnoreMis.isOn, toggleIgnoreActors.isOn, toggleIgnoreItems.isOn);
+            MapPatch pattern = Framework.CreateMapPatch(patchNameField.text, (int)patchX.x, (int)patchX.y, (int)patchY.x, (int)patchY.y, toggleIgnoreGeo.isOn, toggleIgnoreMis.isOn, toggleIgnoreActors.isOn, toggleIgnoreItems.isOn);
             ManualMapGenerator.instance.SaveMapPatch(pattern);
             Destroy(pattern.gameObject);
 

@@ -90,13 +90,12 @@ namespace Elvavel
 
 		public int CompareTo(Node obj)
 		{
-			Node compare = obj as Node;
 			// -1 = less than, 1 = more than, 0 = equal
-			if (F < compare.F)
+			if (F < obj.F)
 			{
 				return -1;
 			}
-			if (F > compare.F)
+			if (F > obj.F)
 			{
 				return 1;
 			}
