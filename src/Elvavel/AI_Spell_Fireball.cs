@@ -54,9 +54,7 @@ namespace Elvavel
 		/// </summary>
 		public override string Serialize(Framework.LoadStyle loadStyle)
 		{
-			string contents = string.Empty;
-			contents += string.Empty + (int) destination.x + " " + (int) destination.y + " |";
-			return contents;
+			return string.Empty + (int) destination.x + " " + (int) destination.y + " |";
 		}
 		
 		public override void Deserialize(Framework.LoadStyle loadStyle, string fileLine)

@@ -91,8 +91,7 @@ namespace Elvavel
 				// slice.
 				if (things[i].isInside(rand))
 				{
-					Thing t = things[i];
-					index = t.pos.index;
+					index = things[i].pos.index;
 					break;
 				}
 			}
