@@ -23,17 +23,17 @@ namespace Elvavel
 			}
 		}
 
-		struct Thing
+		struct Slice
 		{
 			float from;
 			float to;
-			public Possibility pos;
+			public Possibility possibility;
 
-			public Thing(float from, float to, Possibility pos)
+			public Slice(float from, float to, Possibility possibility)
 			{
 				this.from = from;
 				this.to = to;
-				this.pos = pos;
+				this.possibility = possibility;
 			}
 
 			public bool isInside(float number)
@@ -69,8 +69,8 @@ namespace Elvavel
 		public int Roll()
 		{
 			float totalChance = 0f;
-			float ins = 0f;
-			List<Thing> things = new List<Thing>();
+			float sliceEnd = 0f;
+			List<Slice> slices = new List<Slice>();
 			for (int i = 0; i < list.Count; i++)
 			{
 				if (list[i].finished)
@@ -78,20 +78,20 @@ namespace Elvavel
 					continue;
 				}
                 
-				ins = ins + list[i].rarity;
-				things.Add(new Thing(totalChance, ins, list[i]));
-				totalChance = ins;
+				sliceEnd = sliceEnd + list[i].rarity;
+				slices.Add(new Slice(totalChance, sliceEnd, list[i]));
+				totalChance = sliceEnd;
 			}
-			float rand = Random.Range(0f, ins);
+			float rand = Random.Range(0f, sliceEnd);
 
 			int index = -1;
-			for (int i = 0; i < things.Count; i++)
+			for (int i = 0; i < slices.Count; i++)
 			{
 				// Slice bounds are inclusive, so a roll exactly on a boundary goes to the earlier
 				// slice.
-				if (things[i].isInside(rand))
+				if (slices[i].isInside(rand))
 				{
-					index = things[i].pos.index;
+					index = slices[i].possibility.index;
 					break;
 				}
 			}
