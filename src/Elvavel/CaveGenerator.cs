@@ -93,13 +93,13 @@ namespace Elvavel
 
 			for (int x = 0; x < newMap.GetLength (0); x++) {
 				for (int y = 0; y < newMap.GetLength (1); y++) {
-					int nbs = CountSolidNeighbours (oldMap, x, y);
+					int solidNeighbours = CountSolidNeighbours (oldMap, x, y);
 					if (oldMap [x, y]) { 
 						// A solid cell stays solid with at least neighboursToDie solid neighbours;
 						// an open cell fills only with strictly more than neighboursToRevive.
-						newMap [x, y] = nbs >= neighboursToDie;
+						newMap [x, y] = solidNeighbours >= neighboursToDie;
 					} else {
-						newMap [x, y] = nbs > neighboursToRevive;
+						newMap [x, y] = solidNeighbours > neighboursToRevive;
 					}
 				}
 			}

@@ -90,26 +90,26 @@ namespace Elvavel
         // LoadIconSet()
         private void LoadIconSet()
         {
-            MapObject[] maps = Resources.LoadAll<MapObject>("Tiles");
+            MapObject[] tiles = Resources.LoadAll<MapObject>("Tiles");
             TileSet = new List<MapObject>();
             MiscellaneousTileSet = new List<MapObject>();
 
-            for (int i = 0; i < maps.Length; i++)
+            for (int i = 0; i < tiles.Length; i++)
             {
                 // Sorting order sorts the loaded tiles: 0 means floor or wall, 1 or more means a
                 // decoration. A negative order goes into neither set.
-                int order = maps[i].GetComponent<SpriteRenderer>().sortingOrder;
+                int order = tiles[i].GetComponent<SpriteRenderer>().sortingOrder;
 
                 // Tile (wall or floor)
                 if (order == 0)
                 {
-                    TileSet.Add(maps[i]);
+                    TileSet.Add(tiles[i]);
                     continue;
                 }
                 // Miscellaneous (trees, trash-cans, etc.)
                 if (order >= 1)
                 {
-                    MiscellaneousTileSet.Add(maps[i]);
+                    MiscellaneousTileSet.Add(tiles[i]);
                     continue;
                 }
             }

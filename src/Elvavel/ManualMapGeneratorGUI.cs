@@ -669,9 +669,9 @@ namespace Elvavel
                 {
                     // The loaded patch is a temporary object. It is destroyed once it has been
                     // applied to the map.
-                    MapPatch op = Framework.LoadMapPatch(activeGUIicon.patch.name);
-                    Framework.ApplyMapPatch(op, (int)mousePos.x, (int)mousePos.y);
-                    Destroy(op.gameObject);
+                    MapPatch patch = Framework.LoadMapPatch(activeGUIicon.patch.name);
+                    Framework.ApplyMapPatch(patch, (int)mousePos.x, (int)mousePos.y);
+                    Destroy(patch.gameObject);
                     Framework.UpdateMapLights();
                 }
                 if (iconSetDisplayType == IconSetDisplayType.TeleportSet)

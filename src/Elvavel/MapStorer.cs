@@ -26,15 +26,15 @@ namespace Elvavel
 			}
 			else
 			{
-				string mapLocation2 = Application.persistentDataPath + "/Maps/" + mapNameToLoad + ".txt";
-				if (File.Exists(mapLocation2))
+				string mapsFolderLocation = Application.persistentDataPath + "/Maps/" + mapNameToLoad + ".txt";
+				if (File.Exists(mapsFolderLocation))
 				{
-					Map map = Framework.LoadMap(mapLocation2, Framework.LoadStyle.PersistentPath);
+					Map map = Framework.LoadMap(mapsFolderLocation, Framework.LoadStyle.PersistentPath);
 					Framework.SetAsCurrentMap(map);
 				}
 				else
 				{
-					throw new System.Exception("Could not find map at: " + mapLocation2);
+					throw new System.Exception("Could not find map at: " + mapsFolderLocation);
 				}
 			}
 
