@@ -29,10 +29,7 @@ namespace Elvavel
 
 		protected const int MAX_MAP_CREATION_ATTEMPTS = 200;
 
-			/// <summary>
-			/// Range uses values 5 to 100.
-			/// </summary>
-			[Range(5, 100)]
+		[Range(5, 100)]
 		/// <summary>
 		/// Maximum width of the map to create.
 		/// </summary>
