@@ -181,7 +181,7 @@ namespace Elvavel
 
             // The patch built here is only used to save it. Its object is destroyed right after
             // saving.
-            MapPatch pattern = Framework.CreateMapPatch((string)patchNameField.text, (int)patchX.x, (int)patchX.y, (int)patchY.x, (int)patchY.y, toggleIgnoreGeo.isOn, toggleIgnoreMis.isOn, toggleIgnoreActors.isOn, toggleIgnoreItems.isOn);
+            MapPatch pattern = Framework.CreateMapPatch(patchNameField.text, (int)patchX.x, (int)patchX.y, (int)patchY.x, (int)patchY.y, toggleIgnoreGeo.isOn, toggleIgnoreMis.isOn, toggleIgnoreActors.isOn, toggleIgnoreItems.isOn);
             ManualMapGenerator.instance.SaveMapPatch(pattern);
             Destroy(pattern.gameObject);
 
@@ -669,9 +669,9 @@ namespace Elvavel
                 {
                     // The loaded patch is a temporary object. It is destroyed once it has been
                     // applied to the map.
-                    MapPatch op = Framework.LoadMapPatch(activeGUIicon.patch.name);
-                    Framework.ApplyMapPatch(op, (int)mousePos.x, (int)mousePos.y);
-                    Destroy(op.gameObject);
+                    MapPatch patch = Framework.LoadMapPatch(activeGUIicon.patch.name);
+                    Framework.ApplyMapPatch(patch, (int)mousePos.x, (int)mousePos.y);
+                    Destroy(patch.gameObject);
                     Framework.UpdateMapLights();
                 }
                 if (iconSetDisplayType == IconSetDisplayType.TeleportSet)
