@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Issue 10: the party screen's jobs, each played through the Main scene as the player plays it.
+// The party screen's jobs, each played through the Main scene as the player plays it.
 public class PartyScreenTests : SceneTest
 {
 	static readonly string Knight = GameContants.HeroClass.Knight.Value;

@@ -8,7 +8,7 @@ using UnityEngine.Analytics;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Issue 12: restart, settings, cloud saves, rating, offline gold, ads and analytics, through the Main scene as the player builds it.
+// Restart, settings, cloud saves, rating, offline gold, ads and analytics, through the Main scene as the player builds it.
 public class SettingsSavesAdsTests : SceneTest
 {
 	public SettingsSavesAdsTests() : base("settings-saves-ads-", dataSubfolder: "a") { }

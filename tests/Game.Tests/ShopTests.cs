@@ -6,7 +6,7 @@ using UnityEngine.Purchasing;
 using Heyzap;
 using Xunit;
 
-// Issue 11: the shop and economy jobs, played from the Main scene as the player builds it.
+// The shop and economy jobs, played from the Main scene as the player builds it.
 public class ShopTests : SceneTest
 {
 	static readonly string Weapon = GameContants.EquipmentType.Weapon.Value;
