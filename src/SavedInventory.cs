@@ -372,7 +372,7 @@ public class SavedInventory
          rd -= pair.Value;
       }
 
-      // This relies on the dictionary keeping insertion order, which the shown code does not
+      // This relies on the dictionary keeping insertion order, which Dictionary does not
       // guarantee.
       return probs.Keys.Last();
    }

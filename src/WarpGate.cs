@@ -17,7 +17,7 @@ public class WarpGate : MonoBehaviour
     private List<UniverseAura> auraEffects = new List<UniverseAura>{null, null, null, null};
 
     /// <summary>
-    /// Stores the flag; the shown click handler never reads it.
+    /// Stores the flag; the click handler never reads it.
     /// </summary>
     public void SetEnableTouch(bool enable)
     {
