@@ -31,17 +31,17 @@ public class MinotaurAttack : Attack
         attacking = true;
         this.moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
         previousTarget = PickTargets(GameplayManager.Instance.heroes.Cast<Unit>().ToList(),1)[0];
-        Vector3 targetPosition = caster.transform.position;
+        Vector3 oldPosition = caster.transform.position;
 
         RotateCasterToTarget(caster, previousTarget);
         var sequence = DOTween.Sequence();
         // Lunges to the target, hits on arrival, then returns to the start position kept in
-        // targetPosition.
+        // oldPosition.
         sequence.Append(caster.transform.DOMove(previousTarget.transform.position, moveTime).OnComplete(() =>
         {
             this.ApplyDamageToTarget(previousTarget, caster.currentStats.GetBasicDamage() );
         }));
-        sequence.Append(caster.transform.DOMove(targetPosition, moveTime));
+        sequence.Append(caster.transform.DOMove(oldPosition, moveTime));
 
         sequence.AppendCallback(()=>
         {

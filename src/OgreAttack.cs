@@ -13,20 +13,20 @@ public class OgreAttack : Attack
     [SerializeField]
     public GameObject stompFX;
     private int maxAttackCount = 3;
-    private int ayo;
+    private int normalAttackCount;
     [SerializeField]
     public string soundFXStunImpact;
     public override void AttackTarget(List<Unit> targets)
     {
         base.AttackTarget(targets);
 
-        // ayo counts normal hits since the last stun. With maxAttackCount 3, three normal hits are
-        // followed by one stun, and then the count starts again from 0.
-        if (ayo >= maxAttackCount)
+        // normalAttackCount counts normal hits since the last stun. With maxAttackCount 3, three normal
+        // hits are followed by one stun, and then the count starts again from 0.
+        if (normalAttackCount >= maxAttackCount)
         {
             performStunAttack();
         }
-        else if (ayo < maxAttackCount)
+        else if (normalAttackCount < maxAttackCount)
         {
             performNormalAttack();
         }
@@ -38,7 +38,7 @@ public class OgreAttack : Attack
 
     private void performNormalAttack()
     {
-        ayo++;
+        normalAttackCount++;
 
         attacking = true;
 
@@ -88,7 +88,7 @@ public class OgreAttack : Attack
     private void performStunAttack()
     {
         // The count resets here, so the next three turns are normal attacks again.
-        ayo = 0;
+        normalAttackCount = 0;
         moveTime = GameContants.GetValueConstant(GameContants.Values.UNIT_MOVE_TIME);
         Unit target = PickTarget(GameplayManager.Instance.heroes.Cast<Unit>().ToList());
 
@@ -106,11 +106,11 @@ public class OgreAttack : Attack
                 DamageValue originalDamage = caster.currentStats.GetBasicDamage();
                 originalDamage.SetDamage((long)(originalDamage.GetDamage() * 0.15f));
 
-                bool isDead = ApplyDamageToTarget(target, originalDamage);
-                if (!isDead)
+                bool evaded = ApplyDamageToTarget(target, originalDamage);
+                if (!evaded)
                 {
-                    // The stun is applied only to a target that survived the hit, and it assumes
-                    // the target has a Stunable component.
+                    // The stun is applied only to a target that did not evade the hit, and it
+                    // assumes the target has a Stunable component.
                     target.GetComponent<Stunable>().ActivateStop(2);
 
                     if (SoundManager.Instance.SoundExists(soundFXStunImpact))
