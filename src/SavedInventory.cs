@@ -289,9 +289,9 @@ public class SavedInventory
 
    public SavedEquipment InsertToInventoryFromLegendaryChest(List<Equipment> equipments)
    {
-      // These are relative weights that add up to 1.55, not prices. Tier 0 is picked about 52% of
-      // the time and tier 3 about 3%.
-      var equipmentPrices = new Dictionary<int, float>()
+      // These are relative weights that add up to 1.55. Tier 0 is picked about 52% of the time
+      // and tier 3 about 3%.
+      var tierWeights = new Dictionary<int, float>()
       {
          {0, 0.8f},
          {1, 0.5f},
@@ -299,20 +299,20 @@ public class SavedInventory
          {3, 0.05f},
       };
 
-      var equipmentIndex = GetRandomLegendaryEquipment(equipmentPrices);
+      var tier = GetRandomLegendaryEquipment(tierWeights);
       Equipment randomEquipment = null;
       
       // Tier ranges are fixed list indices 0-2, 3-5, 6-7 and 8 to the end. The list needs more
       // than 8 entries, or the last tier's range is empty or out of bounds.
-      if (equipmentIndex == 0)
+      if (tier == 0)
       {
          randomEquipment = equipments[UnityEngine.Random.Range(0, 3)];
       }
-      else if (equipmentIndex == 1)
+      else if (tier == 1)
       {
          randomEquipment = equipments[UnityEngine.Random.Range(3, 6)];
       }
-      else if (equipmentIndex == 2)
+      else if (tier == 2)
       {
          randomEquipment = equipments[UnityEngine.Random.Range(6, 8)];
       }
