@@ -200,10 +200,10 @@ public class InventoryPanel : MonoBehaviour
 	{
 		SavedInventory savedInventory = GameDataManager.Instance.GetSavedInventory();
 		// Equipped entries are inventory indices, and -1 means the slot is empty.
-		var equipmentIndex = savedInventory.GetPartyMemberEquipment(partySlotIndex);
+		var partyMemberEquipment = savedInventory.GetPartyMemberEquipment(partySlotIndex);
 		
 		// Looking up a key that is absent from the dictionary throws.
-		var equippedIndex = equipmentIndex.equipments[equipmentType];
+		var equippedIndex = partyMemberEquipment.equipments[equipmentType];
 
 		var removeBtn = slots[0];
 		removeBtn.interactable = equippedIndex > -1;
@@ -307,9 +307,9 @@ public class InventoryPanel : MonoBehaviour
 
 		var equipments = savedInventory.GetPartyMemberEquipment(partySlotIndex);
 
-		int slotIndex = equipments.equipments[equipmentType];
+		int equippedIndex = equipments.equipments[equipmentType];
 		equipmentDetailPanel.ShowWithRemoveButton(partySlotIndex, equipmentType,
-			savedInventory.GetEquipment(slotIndex));
+			savedInventory.GetEquipment(equippedIndex));
 	}
 
 	private int GetStartIndex()

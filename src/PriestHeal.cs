@@ -28,9 +28,9 @@ public class PriestHeal : Passive
     // Using "System.Linq" Library
     private Hero GetLowestHpHero()
     {
-        var HeroesHashSet = GameplayManager.Instance.heroes;
+        var heroList = GameplayManager.Instance.heroes;
 
-        foreach (var item in HeroesHashSet.OrderBy(o => o.currentStats.health.Ratio).ToList())
+        foreach (var item in heroList.OrderBy(o => o.currentStats.health.Ratio).ToList())
         {
             if (!item.IsDead())
             {
@@ -45,9 +45,9 @@ public class PriestHeal : Passive
         SoundManager.Instance.Play("heal");
         priest.ChargeCount = 0;
         float delay = 0.1f;
-        var HeroesList = GameplayManager.Instance.heroes;
+        var heroList = GameplayManager.Instance.heroes;
 
-        foreach (Hero hero in HeroesList)
+        foreach (Hero hero in heroList)
         {
             if (hero.IsDead())
             {

@@ -120,17 +120,17 @@ public class PromptHeroPanel : MonoBehaviour
     void UpdateEquipment(string equipmentType, out Equipment equipment, Image icon)
     {
         equipment = null;
-        SavedInventory.PartyMemberEquipment pme = GameDataManager.Instance.GetSavedInventory().GetPartyMemberEquipment(partySlotIndex);
+        SavedInventory.PartyMemberEquipment partyMemberEquipment = GameDataManager.Instance.GetSavedInventory().GetPartyMemberEquipment(partySlotIndex);
         SavedInventory savedInventory = GameDataManager.Instance.GetSavedInventory();
         // The dictionary indexer throws if this equipment type has no entry in the saved party
         // member data.
-        int index = pme.equipments[equipmentType];
+        int index = partyMemberEquipment.equipments[equipmentType];
         icon.gameObject.SetActive(index > -1);
         if (index > -1)
         {
-            SavedInventory.SavedEquipment se = savedInventory.GetEquipment(index);
+            SavedInventory.SavedEquipment savedEquipment = savedInventory.GetEquipment(index);
             EquipmentDatabase equipmentDatabase = GameDataManager.Instance.equipmentDatabase;
-            equipment = equipmentDatabase.GetEquipment(se);
+            equipment = equipmentDatabase.GetEquipment(savedEquipment);
             icon.sprite = equipment.equipmentSprite;
         }
     }

@@ -40,12 +40,12 @@ public class ShopInventoryPanel : MonoBehaviour {
             slotIcons.Add(icon);
             // Copied into a local so each listener keeps its own slot number instead of the shared
             // loop variable.
-            var numTemp = i;
+            var slotIndex = i;
             var button  = child.GetComponent<Button>();
             slotBackgrounds.Add(button.GetComponent<Image>());
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() => {
-                ShowEquipmentPanel(numTemp);
+                ShowEquipmentPanel(slotIndex);
             });
             slots.Add(button);
         }

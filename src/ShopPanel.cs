@@ -47,11 +47,11 @@ public class ShopPanel : MonoBehaviour {
             var child = slotPanel.GetChild(i);
             var icon  = child.Find("Icon").GetComponent<Image>();
             slotIcons.Add(icon);
-            var numTemp = i;
+            var slotIndex = i;
             var button  = child.GetComponent<Button>();
             button.onClick.RemoveAllListeners();
             button.onClick.AddListener(() => {
-                ShowEquipmentPanel(numTemp);
+                ShowEquipmentPanel(slotIndex);
             });
             slots.Add(button);
         }
@@ -186,8 +186,8 @@ public class ShopPanel : MonoBehaviour {
     public void ShowEquipmentPanel(int index) {
         Hide(true);
         var startIndex = GetStartIndex();
-        var partyIndex = startIndex + index;
-        currentSelectedEquipment = equipments[partyIndex];
+        var equipmentIndex = startIndex + index;
+        currentSelectedEquipment = equipments[equipmentIndex];
         equipmentShopDetailPanel.SetCloseButtonCallback(HideEquipmentDetailPanel);
         equipmentShopDetailPanel.ShowWithBuyButton(currentSelectedEquipment);
     }

@@ -31,10 +31,10 @@ public class WarpGate : MonoBehaviour
     public void RefreshWarp()
     {
         bool showFreeBuffIcon = GameDataManager.Instance.GetNewSavedGame().IsFreeBuffAvailable();
-        var partyList = GameDataManager.Instance.GetNewSavedGame();
+        var savedGame = GameDataManager.Instance.GetNewSavedGame();
         for (int i = 0; i != 4; i++)
         {
-            var heroClass = partyList.GetHeroClassFromPartyIndex(i);
+            var heroClass = savedGame.GetHeroClassFromPartyIndex(i);
             SpriteAnimation spriteAnimation = this.SpriteAnimations[i];
             if (heroClass.Equals(GameContants.HeroClass.None.Value))
             {
