@@ -19,8 +19,7 @@ public class HeroName
     public static HeroName Create(string jsonFilePath) {
         var textAsset = Resources.Load(jsonFilePath) as TextAsset;
       
-        var heroName = JsonConvert.DeserializeObject<HeroName> (textAsset.text);
-        return heroName;
+        return JsonConvert.DeserializeObject<HeroName> (textAsset.text);
     }
 
     /// <summary>

@@ -15,8 +15,7 @@ public class HeroNameGenerator
     /// Every call reloads "hero_names" from Resources, so keep and reuse the returned instance.
     /// </summary>
     public static HeroNameGenerator Create() {
-        var heroNameGenerator = new HeroNameGenerator();
-        return heroNameGenerator;
+        return new HeroNameGenerator();
     }
 
     public string GetRandomHeroName() {

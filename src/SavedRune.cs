@@ -302,7 +302,6 @@ public class SavedRune : SavedItem
     {
         // An experience rune currently returns an empty Stats, even though a value string is
         // generated for it.
-        Stats stats = new Stats();
-        return stats;
+        return new Stats();
     }
 }

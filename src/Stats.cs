@@ -201,8 +201,7 @@ public class Stats
         int minAttack = (int)System.Math.Ceiling(this.minAttack.Max);
         int maxAttack = (int)System.Math.Ceiling(this.maxAttack.Max);
 
-        int result = UnityEngine.Random.Range(minAttack, maxAttack + 1);
-        return result;
+        return UnityEngine.Random.Range(minAttack, maxAttack + 1);
     }
 
     public bool CanCrit()

@@ -155,8 +155,7 @@ public class Templar : Hero
 
 	public float GetReflectDamageFromHp(int _skillLevel)
 	{
-		float value = Mathf.Ceil(currentStats.health.Max * reflectDamageFromHpRatio[_skillLevel] / 100);
-		return value;
+		return Mathf.Ceil(currentStats.health.Max * reflectDamageFromHpRatio[_skillLevel] / 100);
 	}
 
 	public float GetMinReflectDamageFromDamage(int _skillLevel)

@@ -88,9 +88,7 @@ public class Unit : MonoBehaviour
     {
         int dx = p.X - q.X;
         int dy = p.Y - q.Y;
-        var distance = Mathf.Sqrt(dx * dx + dy * dy);
-
-        return distance;
+        return Mathf.Sqrt(dx * dx + dy * dy);
     }
 
     /// <summary>
@@ -501,11 +499,10 @@ public class Unit : MonoBehaviour
         {
             dungeon.grid[cellPosition].unit = null;
             dungeon.grid[cellPosition].walkable = true;
-            DungeonCell cell = newCell;
 
             // The new cell position is looked up from its world position, not carried over from
             // newCell.
-            cellPosition = dungeon.map[cell.transform.position];
+            cellPosition = dungeon.map[newCell.transform.position];
 
             dungeon.grid[cellPosition].unit = this;
             dungeon.grid[cellPosition].walkable = false;
