@@ -33,7 +33,7 @@ public class RunePrefabManager : MonoBehaviour {
     /// the dictionary.
     /// </summary>
     public RunePrefab CreateRunePrefab(GameContants.RUNE_TYPE runeType) {
-        return Instantiate(runePrefabDictionary[runeType]) as RunePrefab;
+        return Instantiate(runePrefabDictionary[runeType]);
     }
 
     public RunePrefab GetRunePrefab(GameContants.RUNE_TYPE runeType) {

@@ -165,7 +165,7 @@ public class Stats
     /// </summary>
     public Stats GetCalculatedStats(int multiplyValue, int level)
     {
-        float floatLevel = (float)level;
+        float floatLevel = level;
         Stats stats = new Stats();
 
         float attackCalculate = (this.growthMinAttack * multiplyValue) + (this.growthMinAttack * floatLevel);
@@ -189,7 +189,7 @@ public class Stats
     {
         // bonusDamage is a multiplier, not an addition. A roll of 40 with bonusDamage 1.5 gives
         // 60; the fraction is truncated by the long cast.
-        return new DamageValue((long)((float)GetRandomAttack() * bonusDamage), criticalChance.Max, criticalDamage.Max);
+        return new DamageValue((long)(GetRandomAttack() * bonusDamage), criticalChance.Max, criticalDamage.Max);
     }
 
     /// <summary>

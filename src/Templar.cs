@@ -122,7 +122,7 @@ public class Templar : Hero
                 }
                 else
                 {
-                    TemplarShield shield = Instantiate(shieldPrefab) as TemplarShield;
+                    TemplarShield shield = Instantiate(shieldPrefab);
 
                     shield.SetDamageReductionBonus(damageReductionBonus);
                     shield.SetReflectDamageBonus(reflectDamageBonus);
