@@ -502,10 +502,9 @@ public class Hero : Unit {
         List<PointList<RectPoint>> listOfPath = new List<PointList<RectPoint>>();
         DungeonBuilder dungeon = GameplayManager.Instance.dungeon;
         RectPoint exitPoint = dungeon.exitPoint;
-        RectPoint exitPoint2 = new RectPoint(exitPoint.X, exitPoint.Y);
 
         IEnumerable<RectPoint> paths = Gamelogic.Grids.Algorithms.AStar<DungeonCell, RectPoint>
-            (dungeon.grid, cellPosition, exitPoint2, EuclideanDistance, c => !c.obstacle && !c.HasUnit(), EuclideanDistance);
+            (dungeon.grid, cellPosition, exitPoint, EuclideanDistance, c => !c.obstacle && !c.HasUnit(), EuclideanDistance);
 
         if (paths != null) {
             listOfPath.Add(paths.ToPointList());
@@ -538,7 +537,7 @@ public class Hero : Unit {
                         dungeon.grid[cellPosition].unit = this;
                         // The hero leaves the grid on arrival, so the exit cell is free for the
                         // next hero. atExitPoint makes later NextTurn calls skip MoveToExit.
-                        if (cellPosition == exitPoint2) {
+                        if (cellPosition == exitPoint) {
                             FadeOut();
                             SetEnableFreeBuff(false);
                             SetEnableUniverseAura(false);
