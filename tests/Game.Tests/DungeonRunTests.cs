@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 13: dungeon runs from the Main scene as the player starts them: the start from the floor panel with the first
+// Dungeon runs from the Main scene as the player starts them: the start from the floor panel with the first
 // fight, a seeded run over floors, every hero skill and monster attack kind, the rules of a hit, bosses, game over,
 // pause and quit.
 public class DungeonRunTests : SceneTest

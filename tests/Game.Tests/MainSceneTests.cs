@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the Main scene, built as the player builds it, reaches the party screen with the castle and its knight,
+// The Main scene, built as the player builds it, reaches the party screen with the castle and its knight,
 // offline and online; a second start finds the same save.
 public class MainSceneTests : SceneTest
 {

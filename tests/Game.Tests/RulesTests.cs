@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Attribute = Elvavel.Attribute;
 
-// Issue 2: the project's own rules that the jobs rest on: unit stats by type and level, the critical roll,
+// The project's own rules that the jobs rest on: unit stats by type and level, the critical roll,
 // and Elvavel's attribute arithmetic.
 public class RulesTests : SceneTest
 {
