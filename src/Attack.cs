@@ -128,12 +128,12 @@ public class Attack : MonoBehaviour
 
     protected virtual void CreateFXImpact(Unit target)
     {
-        GameObject gameObject = (GameObject)Instantiate(this.fxImpact, target.transform.position, Quaternion.identity);
+        Instantiate(this.fxImpact, target.transform.position, Quaternion.identity);
     }
 
     protected virtual void CreateFXImpact(Unit target,GameObject fx)
     {
-        GameObject gameObject = (GameObject)Instantiate(fx,target.transform.position,Quaternion.identity);
+        Instantiate(fx,target.transform.position,Quaternion.identity);
     }
 
     /// <summary>

@@ -186,7 +186,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 		int level = saveGame.heroLevels[heroClass];
 
 		Hero heroPrefab = GameDataManager.Instance.GetHeroPrefab(heroClass);
-		Hero hero = Instantiate(heroPrefab) as Hero;
+		Hero hero = Instantiate(heroPrefab);
 		hero.transform.SetParent(transform);
 		hero.Init(level, new Stats());
 		hero.SetHeroName(heroNameGenerator.GetRandomHeroName());
@@ -614,7 +614,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 	{		
 		Vector3 localPosition = map[point];
 		
-		DungeonCell cell = Instantiate(floorCell) as DungeonCell;
+		DungeonCell cell = Instantiate(floorCell);
 		cell.transform.parent = root.transform;
 		cell.transform.localScale = Vector3.one;		
 		cell.transform.localPosition = localPosition;
@@ -683,7 +683,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 
 	private void GenerateProp(GameObject prefab, DungeonCell cell, Vector3 pos)
 	{
-		GameObject newProp = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+		GameObject newProp = Instantiate(prefab, new Vector3(0, 0, 0), Quaternion.identity);
 		newProp.transform.SetParent(cell.transform);
 		newProp.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
 	}

@@ -155,7 +155,7 @@ public class GameplayManager : MonoBehaviour {
 		}
 
 		Hero heroPrefab = GameDataManager.Instance.GetHeroPrefab (heroClass);
-		Hero hero = Instantiate (heroPrefab) as Hero;
+		Hero hero = Instantiate (heroPrefab);
 		hero.Init (level, new Stats());
 		hero.SetEnableTouch (false);
 
@@ -656,7 +656,7 @@ public class GameplayManager : MonoBehaviour {
 
 		Monster monsterPrefab = melee [0];
 
-		Monster monsterClone = Instantiate (monsterPrefab, randomCell.transform.position, Quaternion.identity) as Monster;
+		Monster monsterClone = Instantiate (monsterPrefab, randomCell.transform.position, Quaternion.identity);
 		monsterClone.Init (monsterLevel, Stats.CreateBasedStats());
 		monsterClone.transform.SetParent (monsterRoot);
 		monsterClone.cellPosition = dungeon.map[randomCell.transform.position];
@@ -720,7 +720,7 @@ public class GameplayManager : MonoBehaviour {
 			randomCell.walkable = false;
 			cells.Remove (randomCell);
 
-			Monster monsterClone = Instantiate (monsterPrefab, randomCell.transform.position, Quaternion.identity) as Monster;
+			Monster monsterClone = Instantiate (monsterPrefab, randomCell.transform.position, Quaternion.identity);
 			monsterClone.Init (monsterLevel, Stats.CreateBasedStats());
 			monsterClone.transform.SetParent (monsterRoot);
 			monsterClone.cellPosition = dungeon.map[randomCell.transform.position];
