@@ -421,12 +421,12 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 					continue;
                 }
 				int wallCount = 0;
-				bool right = IsWallPoint(new RectPoint(col-1, row));
-				bool left = IsWallPoint(new RectPoint(col + 1, row));
+				bool left = IsWallPoint(new RectPoint(col-1, row));
+				bool right = IsWallPoint(new RectPoint(col + 1, row));
 				bool down = IsWallPoint(new RectPoint(col, row - 1));
 				bool up = IsWallPoint(new RectPoint(col, row + 1));
-				if (right) wallCount++;
 				if (left) wallCount++;
+				if (right) wallCount++;
 				if (down) wallCount++;
 				if (up) wallCount++;
 				
@@ -491,18 +491,18 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 
 		foreach (var point in grid)
 		{
-			var grid = this.grid[point];
+			var cell = this.grid[point];
 
-			grid.spriteRenderer.sortingOrder = wallCell.spriteRenderer.sortingOrder;
-			grid.spriteRenderer.sortingLayerName = wallCell.spriteRenderer.sortingLayerName;
+			cell.spriteRenderer.sortingOrder = wallCell.spriteRenderer.sortingOrder;
+			cell.spriteRenderer.sortingLayerName = wallCell.spriteRenderer.sortingLayerName;
 			
 			// The outer band, X at most 1 or at least width minus 2 and Y below 3 or above height
 			// minus 3, is always a solid vertical-wall obstacle.
 			if (point.X <= 1 || point.X >= size.x-2 || point.Y < 3 || point.Y > size.y-3)
             {
-				grid.SetSprite(GetRandomSprite(dungeonPreset.verticalWallSprites), false);
-				grid.walkable = false;
-				grid.obstacle = true;
+				cell.SetSprite(GetRandomSprite(dungeonPreset.verticalWallSprites), false);
+				cell.walkable = false;
+				cell.obstacle = true;
 				continue;
 			}
 			else if (IsWallPoint(point))
@@ -511,21 +511,21 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 				// run gets the horizontal sprite and its shadow.
 				if (point.Y == 0 || IsWallPoint(new RectPoint(point.X, point.Y - 1)))
 				{
-					grid.SetSprite(GetRandomSprite(dungeonPreset.verticalWallSprites), false);
+					cell.SetSprite(GetRandomSprite(dungeonPreset.verticalWallSprites), false);
 				}
 				else
 				{
-					grid.SetSprite(GetRandomSprite(dungeonPreset.horizontalWallSprites), true);
-					GenerateTorch(grid);
+					cell.SetSprite(GetRandomSprite(dungeonPreset.horizontalWallSprites), true);
+					GenerateTorch(cell);
 				}
-				grid.walkable = false;
-				grid.obstacle = true;
+				cell.walkable = false;
+				cell.obstacle = true;
 			}
 			else
 			{
-				grid.SetSprite(GetRandomSprite(dungeonPreset.floorSprites), false);
+				cell.SetSprite(GetRandomSprite(dungeonPreset.floorSprites), false);
 				// A hero placed on the floor keeps its cell blocked.
-				grid.walkable = !grid.HasUnit();
+				cell.walkable = !cell.HasUnit();
 			}
 		}
 	}
@@ -533,7 +533,6 @@ public class DungeonBuilder : GridBehaviour<RectPoint>
 	
 	private void GenerateTorch(DungeonCell cell)
 	{
-		int ud;
 	}
 	
 
