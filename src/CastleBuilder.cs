@@ -146,7 +146,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 		if (stop)
 			return;
 		
-		int num = 1;
+		int movingHeroCount = 1;
 		List<int> validIndex = new List<int>();
 		
 		for (int i = 0; i != heroes.Count; i++)
@@ -155,7 +155,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 		}
 		
 		List<Hero> movingHeroes = new List<Hero>();
-		for (int i = 0; i != num; i++)
+		for (int i = 0; i != movingHeroCount; i++)
 		{
 			int random = UnityEngine.Random.Range(0, validIndex.Count);
 			validIndex.Remove(random);
@@ -392,7 +392,7 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 	/**    Handle Exit and Exit Paths **/
 	private void GenerateExitPosition()
 	{
-		Hero heroWnMostLeft = GameplayManager.Instance.GetFirstAliveHero();
+		Hero firstAliveHero = GameplayManager.Instance.GetFirstAliveHero();
 		List<DungeonCell> validPointOnWallWalkable = new List<DungeonCell>();
 
 		int xPos = UnityEngine.Random.Range(2, 8);
@@ -400,12 +400,12 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 
 		for (int x = 2; x != 8; x++) 
 		{
-			if (heroWnMostLeft.cellPosition.Y == 3)
+			if (firstAliveHero.cellPosition.Y == 3)
 			{
 				continue;
 			}
 			
-			if (heroWnMostLeft.cellPosition.Y == 10)
+			if (firstAliveHero.cellPosition.Y == 10)
 			{
 				yPos = 3;
 			
@@ -449,8 +449,8 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 		
 		// This places 2 or 3 monsters. Each cell used is removed from the candidates, so no two
 		// monsters share a cell.
-		int num = UnityEngine.Random.Range(2, 4);
-		for (int i = 0; i != num; i++)
+		int monsterCount = UnityEngine.Random.Range(2, 4);
+		for (int i = 0; i != monsterCount; i++)
 		{
 			Monster prefab = monsterPrefabs[UnityEngine.Random.Range(0, monsterPrefabs.Count)];
 			DungeonCell cell = validPointWalkable[UnityEngine.Random.Range(0, validPointWalkable.Count)];
@@ -481,9 +481,9 @@ public class CastleBuilder : GridBehaviour<RectPoint>
 	
 	private void GenerateExitPaths()
 	{
-		Hero heroWnMostLeft = GameplayManager.Instance.GetFirstAliveHero();
+		Hero firstAliveHero = GameplayManager.Instance.GetFirstAliveHero();
 		// The target is the cell just below the exit, and only walkable cells can be crossed.
-		var path = grid.AStar(heroWnMostLeft.cellPosition, new RectPoint(exitPoint.X, exitPoint.Y - 1), 
+		var path = grid.AStar(firstAliveHero.cellPosition, new RectPoint(exitPoint.X, exitPoint.Y - 1), 
 			EuclideanDistance, c => {
 				return c.walkable;
 			}, EuclideanDistance);
