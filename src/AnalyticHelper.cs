@@ -202,12 +202,12 @@ public class AnalyticHelper  {
             Analytics.CustomEvent(AnalyticEventConst.EVENT_UNLOCK_ARTIFACT, artiParam);
         }
 
-        public static void TrackProceedToNextUniverse(int nextUniverse, int florWhenProceed) {
+        public static void TrackProceedToNextUniverse(int nextUniverse, int floorWhenProceed) {
             Dictionary<string, object> partyParam = new Dictionary<string, object>();
             // This event reuses the DUNGEON_FLOOR key that TrackDieAtFloor fills with a
             // "floor_universe" string, but here it carries a plain int, so the same key holds both
             // shapes across events.
-            partyParam.Add(AnalyticKeyConst.KEY_DUNGEON_FLOOR, florWhenProceed);
+            partyParam.Add(AnalyticKeyConst.KEY_DUNGEON_FLOOR, floorWhenProceed);
             partyParam.Add(AnalyticKeyConst.KEY_NEXT_UNIVERSE, nextUniverse);
 
             Analytics.CustomEvent(AnalyticEventConst.EVENT_PROCEED_TO_NEXT_UNIVERSE, partyParam);

@@ -28,7 +28,7 @@ public class DungeonFloorPanel : MonoBehaviour {
 
     public void UpdateFloor() {
         currentFloor = GameDataManager.Instance.GetNewSavedGame().GetCurrentFloor();
-        firstFloor   = GetFirstDunGeonFloor(currentFloor);
+        firstFloor   = GetFirstDungeonFloor(currentFloor);
         UpdateFloorText();
     }
 
@@ -52,7 +52,7 @@ public class DungeonFloorPanel : MonoBehaviour {
     public void Next() {
         int floorTemp = (firstFloor + 10 > currentFloor) ? firstFloor : (firstFloor + 10); 
         Debug.Log("floorTemp: " + floorTemp);
-        firstFloor = GetFirstDunGeonFloor(floorTemp);
+        firstFloor = GetFirstDungeonFloor(floorTemp);
         UpdateFloorText();
     }
 
@@ -64,7 +64,7 @@ public class DungeonFloorPanel : MonoBehaviour {
         if (floorTemp <= 0) {
             return;
         }
-        firstFloor = GetFirstDunGeonFloor(floorTemp);
+        firstFloor = GetFirstDungeonFloor(floorTemp);
         UpdateFloorText();
     }
     
@@ -102,7 +102,7 @@ public class DungeonFloorPanel : MonoBehaviour {
     /// Maps a floor to the first floor of its block, with blocks 1-10, 11-20 and so on. For
     /// example, 10 gives 1, 15 gives 11 and 20 gives 11.
     /// </summary>
-    private int GetFirstDunGeonFloor(int floor) {
+    private int GetFirstDungeonFloor(int floor) {
         if (floor % 10 == 0) {
             floor -= 10;
         }

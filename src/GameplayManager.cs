@@ -743,21 +743,21 @@ public class GameplayManager : MonoBehaviour {
 			}
 
 			RectPoint heroPos = hero.cellPosition;
-			List<RectPoint> cloasePoints = new List<RectPoint> ();
+			List<RectPoint> closePoints = new List<RectPoint> ();
 
-			cloasePoints.Add (new RectPoint(heroPos.X - 2, heroPos.Y));
-			cloasePoints.Add (new RectPoint(heroPos.X + 2, heroPos.Y));
-			cloasePoints.Add (new RectPoint(heroPos.X, heroPos.Y - 2));
-			cloasePoints.Add (new RectPoint(heroPos.X, heroPos.Y + 2));
+			closePoints.Add (new RectPoint(heroPos.X - 2, heroPos.Y));
+			closePoints.Add (new RectPoint(heroPos.X + 2, heroPos.Y));
+			closePoints.Add (new RectPoint(heroPos.X, heroPos.Y - 2));
+			closePoints.Add (new RectPoint(heroPos.X, heroPos.Y + 2));
 
 			for (int x = heroPos.X - 2; x != heroPos.X + 2; ++x) {
 				for (int y = heroPos.Y - 2; y != heroPos.Y + 2; ++y) {
-					cloasePoints.Add (new RectPoint(x, y));
+					closePoints.Add (new RectPoint(x, y));
 				}
 			}
 
-			foreach (var cloasePoint in cloasePoints) {
-				if (point == cloasePoint) {
+			foreach (var closePoint in closePoints) {
+				if (point == closePoint) {
 					isClose = true;
 					break;
 				}
@@ -775,21 +775,21 @@ public class GameplayManager : MonoBehaviour {
 			}
 
 			RectPoint heroPos = hero.cellPosition;
-			List<RectPoint> cloasePoints = new List<RectPoint> ();
+			List<RectPoint> closePoints = new List<RectPoint> ();
 
-			cloasePoints.Add (new RectPoint(heroPos.X - 2, heroPos.Y));
-			cloasePoints.Add (new RectPoint(heroPos.X + 2, heroPos.Y));
-			cloasePoints.Add (new RectPoint(heroPos.X, heroPos.Y - 2));
-			cloasePoints.Add (new RectPoint(heroPos.X, heroPos.Y + 2));
+			closePoints.Add (new RectPoint(heroPos.X - 2, heroPos.Y));
+			closePoints.Add (new RectPoint(heroPos.X + 2, heroPos.Y));
+			closePoints.Add (new RectPoint(heroPos.X, heroPos.Y - 2));
+			closePoints.Add (new RectPoint(heroPos.X, heroPos.Y + 2));
 
 			for (int x = heroPos.X - 2; x != heroPos.X + 2; ++x) {
 				for (int y = heroPos.Y + 2; y != heroPos.Y + 4; ++y) {
-					cloasePoints.Add (new RectPoint(x, y));
+					closePoints.Add (new RectPoint(x, y));
 				}
 			}
 
-			foreach (var cloasePoint in cloasePoints) {
-				if (point == cloasePoint) {
+			foreach (var closePoint in closePoints) {
+				if (point == closePoint) {
 					isClose = true;
 					break;
 				}
