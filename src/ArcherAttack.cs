@@ -74,12 +74,12 @@ public class ArcherAttack : ProjectileAttack
     private DamageValue GetAttackDamage(int distance, float missingHealth)
     {
         Debug.Log("attackCount: " + attackCount);
-        Archer mage = (Archer)caster;
+        Archer archer = (Archer)caster;
 
         int damage = caster.currentStats.GetRandomAttack();
         // The distance bonus is truncated to an int before being multiplied. For example, a bonus
         // of 2.7 at distance 3 adds 6.
-        damage += (int)mage.GetDistanceBonusDamage(mage.GetSkillLevel()) * distance;
+        damage += (int)archer.GetDistanceBonusDamage(archer.GetSkillLevel()) * distance;
 
         // When attackCount reaches 4, the bonus is added and the count is reset.
         if (attackCount >= 4)
@@ -92,6 +92,6 @@ public class ArcherAttack : ProjectileAttack
             damage += missingHealthDamage;
             Debug.Log("missingHealth damage: " + missingHealthDamage);
         }
-        return new DamageValue(damage, mage.currentStats.criticalChance.Max, mage.currentStats.criticalDamage.Max);
+        return new DamageValue(damage, archer.currentStats.criticalChance.Max, archer.currentStats.criticalDamage.Max);
     }
 }

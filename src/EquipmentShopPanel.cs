@@ -108,8 +108,8 @@ public class EquipmentShopPanel : MonoBehaviour
         // The sell price is read from the detail panel after removal, so the panel must still hold
         // the item's data at this point.
         GameDataManager.Instance.GetSavedInventory().RemoveEquipment(savedEquipment);
-        int savedBackPrice = chestEquipmentDetailPanel.GetSellBackPrice();
-        GameDataManager.Instance.GetNewSavedGame().ModifyGold(savedBackPrice);
+        int sellBackPrice = chestEquipmentDetailPanel.GetSellBackPrice();
+        GameDataManager.Instance.GetNewSavedGame().ModifyGold(sellBackPrice);
         GameManager.Instance.GetCurrentScreen<PartyScreen>().RefreshGold();
 
 		chestPanel.Show();

@@ -1530,10 +1530,10 @@ public static class GameContants
             return (string.Empty + valueToConvert);
         }
 
-        // The tier comes from log base 1000. Example: 1500 gives um = 1, so the text is "1.50K".
+        // The tier comes from log base 1000. Example: 1500 gives tier = 1, so the text is "1.50K".
         // Values of 1000^7 and above overflow the list of suffixes.
-        int um = (int) (Math.Log(valueToConvert) / Math.Log(1000));
-        return ((valueToConvert / Math.Pow(1000, um)).ToString("0.00") + (stringRepresentation[(um) - 1]));
+        int tier = (int) (Math.Log(valueToConvert) / Math.Log(1000));
+        return ((valueToConvert / Math.Pow(1000, tier)).ToString("0.00") + (stringRepresentation[(tier) - 1]));
     }
 
     public static List<string> GetEquipmentBonuses()

@@ -219,7 +219,7 @@ public class GameManager : MonoBehaviour {
 
         Sequence s = DOTween.Sequence();
         s.AppendCallback(() => {
-            HeroSelectionScreen mainMenu = CreateGameScreen(heroSelectionScreenPrefab);
+            HeroSelectionScreen heroSelectionScreen = CreateGameScreen(heroSelectionScreenPrefab);
             FadeScreenIn(GameContants.Values.SCREEN_FADE_IN_TIME, 0f);
         });
         s.SetDelay(GameContants.Values.SCREEN_FADE_DELAY_TIME);
