@@ -227,8 +227,8 @@ public class EquipmentBonusGenerator {
         int maxBonus = isLegendary ? 21 : 11;
 
 
-        int critDmgBonus = Random.Range(minBonus, maxBonus);
-        SavedInventory.SavedStatBonus savedStat = new SavedInventory.SavedStatBonus(GameContants.EquipmentBonus.CriticalChance.Value, string.Format("{0}", critDmgBonus));
+        int critChanceBonus = Random.Range(minBonus, maxBonus);
+        SavedInventory.SavedStatBonus savedStat = new SavedInventory.SavedStatBonus(GameContants.EquipmentBonus.CriticalChance.Value, string.Format("{0}", critChanceBonus));
         return ApplyStat(equipment, savedStat, isLegendary);
     }
 
