@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds ad unit ids and keys set in the Inspector. The methods shown only log an id or do nothing.
+/// Holds ad unit ids and keys set in the Inspector. Its methods only log an id or do nothing.
 /// </summary>
 public class Monetization_ : MonoBehaviour
 {
