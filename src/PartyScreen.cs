@@ -630,18 +630,16 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 
 		ShowBlackBackground ();
 	
-		// tutorial
+		// tutorial: the knight step, as the check above leaves no other
 		if (conversationDialog.IsShowing()) {
-			if (conversationDialog.GetCurrentConversationTag ().Equals(GameContants.TutorialEvent.TapKnight.Value)) {
-				hirePanel.Show(hero);
+			hirePanel.Show(hero);
 
-				hirePanel.SetEnableHireButton(false);
-				hirePanel.SetEnableCloseButton(false);
-				HideHand ();
-				conversationDialog.SetActiveBackground (true);
-				conversationDialog.EnableNextButton ();
-				conversationDialog.NextConversation ();
-			}
+			hirePanel.SetEnableHireButton(false);
+			hirePanel.SetEnableCloseButton(false);
+			HideHand ();
+			conversationDialog.SetActiveBackground (true);
+			conversationDialog.EnableNextButton ();
+			conversationDialog.NextConversation ();
 		} else {
 			Debug.Log ("show hire dialog");
 			hirePanel.Show(hero);
@@ -702,16 +700,14 @@ public class PartyScreen : GameScreen, PurchaseManager.PurchaseListener {
 
 		ShowBlackBackground ();
 
-		// tutorial
+		// tutorial: the portal step, as the check above leaves no other
 		if (conversationDialog.IsShowing()) {
-			if (conversationDialog.GetCurrentConversationTag ().Equals(GameContants.TutorialEvent.TapPortal.Value)) {
-				HideHand();
-				conversationDialog.SetActiveBackground(true);
-				conversationDialog.EnableNextButton();
-				conversationDialog.NextConversation ();
-				promptPlayPanel.Show();
-				promptPlayPanel.SetEnableCloseButton(false);
-			}
+			HideHand();
+			conversationDialog.SetActiveBackground(true);
+			conversationDialog.EnableNextButton();
+			conversationDialog.NextConversation ();
+			promptPlayPanel.Show();
+			promptPlayPanel.SetEnableCloseButton(false);
 		} else {
 			promptPlayPanel.Show ();
 		}
